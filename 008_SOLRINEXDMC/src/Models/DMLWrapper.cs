@@ -1,0 +1,9 @@
+namespace SOLRINEX.DMC.Models
+{
+   /// <summary>
+   /// Empty model type with no members.
+   /// </summary>
+   public class DMLWrapper
+   {
+   }
+}
