@@ -273,6 +273,7 @@ namespace SqlServerStandIn
                         throw new SqlError(50000, Convert.ToString(msg, CultureInfo.InvariantCulture));
                     }
                 case SqlStmt q: RunSql(q.Toks, f); break;
+                case WaitStmt w: System.Threading.Thread.Sleep(TimeSpan.Parse(Convert.ToString(Scalar(w.Delay, f), CultureInfo.InvariantCulture), CultureInfo.InvariantCulture)); break;
             }
         }
 

@@ -235,6 +235,7 @@ namespace SqlServerStandIn
     public class RaiseStmt : Stmt { public List<Tok> Args; }
     public class SqlStmt : Stmt { public List<Tok> Toks; }
     public class NoOpStmt : Stmt { }
+    public class WaitStmt : Stmt { public List<Tok> Delay; }
     public class FlowStmt : Stmt { public bool Break; }
 
     /// <summary>Parses a batch of tokens into statements.</summary>
@@ -244,7 +245,7 @@ namespace SqlServerStandIn
         {
             "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "WHILE", "BEGIN", "END", "RETURN", "EXEC",
             "EXECUTE", "PRINT", "RAISERROR", "THROW", "WITH", "CREATE", "ALTER", "DROP", "TRUNCATE", "COMMIT", "ROLLBACK",
-            "BREAK", "CONTINUE", "MERGE", "GRANT", "USE"
+            "BREAK", "CONTINUE", "MERGE", "GRANT", "USE", "WAITFOR"
         };
 
         readonly List<Tok> t;
@@ -321,6 +322,7 @@ namespace SqlServerStandIn
                 if (a.Is("PRINT")) return new NoOpStmt();
                 return new RaiseStmt { Args = args };
             }
+            if (a.Is("WAITFOR")) { i += 2; return new WaitStmt { Delay = Until(false) }; }
             if (a.Is("USE") || a.Is("GRANT")) { i++; Until(false); return new NoOpStmt(); }
             if (a.Is("CREATE") || a.Is("ALTER"))
             {
