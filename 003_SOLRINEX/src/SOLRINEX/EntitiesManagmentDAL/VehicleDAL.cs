@@ -235,6 +235,15 @@ namespace SOLRINEX.EntitiesManagmentDAL
         }
 
         /// <summary>
+        /// Counts users matching the driver id in the root OU of ouID; an OU without a Root_OU is
+        /// its own root.
+        /// </summary>
+        public static int CheckDefaultDriverExistInRoot(int defaultDriverId, int ouID)
+        {
+            return CheckDefaultDriverExist(defaultDriverId, GetRootId(ouID) ?? ouID);
+        }
+
+        /// <summary>
         /// Year is nullable, and the comparison follows LINQ to SQL null translation. 0 is returned
         /// when no type matches, so 0 must not be a real type ID.
         /// </summary>

@@ -1,0 +1,3 @@
+namespace SOLRINEX.Common.BO
+{
+}
