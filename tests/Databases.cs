@@ -2,10 +2,10 @@ using System;
 
 namespace Tests
 {
-    /// <summary>Connection strings to the SQL Server stand-in that .ci/run starts (port from SQLSERVER_PORT, default 14330).</summary>
+    /// <summary>Connection strings to the SQL Server stand-in that .ci/run starts (port from SQLSERVER_PORT, default 14331 as in App.config).</summary>
     public static class Databases
     {
-        public static string Port => Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "14330";
+        public static string Port => Environment.GetEnvironmentVariable("SQLSERVER_PORT") ?? "14331";
 
         public static string ConnectionString(string catalog) =>
             "Data Source=127.0.0.1," + Port + ";Initial Catalog=" + catalog + ";User ID=sa;Password=x;Encrypt=false";

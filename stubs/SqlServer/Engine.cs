@@ -91,11 +91,6 @@ namespace SqlServerStandIn
         {
             var c = new SqliteConnection("Data Source=" + File + ";Default Timeout=30");
             c.Open();
-            using (var cmd = c.CreateCommand())
-            {
-                cmd.CommandText = "PRAGMA journal_mode=WAL; PRAGMA busy_timeout=30000;";
-                cmd.ExecuteNonQuery();
-            }
             return c;
         }
     }

@@ -491,6 +491,7 @@ namespace SqlServerStandIn
                     if (msg == null) break;
                     if ((status & 0x08) != 0 && ex != null) { ex.Reset(); }
                     var w = new TdsWriter();
+                    if (Environment.GetEnvironmentVariable("SQLSTANDIN_TRACE") != null) Console.Error.WriteLine("message " + type + ", " + msg.Length + " bytes, status " + status);
                     try { Handle(type, msg, w); }
                     catch (Exception e) when (!(e is IOException || e is SocketException))
                     {
