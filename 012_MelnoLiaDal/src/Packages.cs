@@ -495,7 +495,7 @@ namespace MelnoLia.Dal
 				// Get the device versions from the database (Snippet p147)
 				temp = unitIDs.DoInChunks(chunkIDs => db.Devices
 				                                        .Where(d => chunkIDs.Select(id => id.ToString()).Contains(d.ID))
-				                                        .Select(d => d.VersionOfUnit),
+				                                        .Select(d => (short)d.Version),
 				                          1000)
 				              .Distinct()
 				              .ToArray();
@@ -506,7 +506,7 @@ namespace MelnoLia.Dal
 					throw new NonexistentDeviceException();
 				}
 
-				// VersionOfUnit is a short. It is widened to int to match the device version IDs
+				// The version is read as a short. It is widened to int to match the device version IDs
 				// used elsewhere.
 				value = temp.Select(v => (int)v)
 						    .ToArray();

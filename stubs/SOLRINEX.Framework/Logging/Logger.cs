@@ -1,4 +1,4 @@
-// Stand-in for the maker's SOLRINEX.Framework logging, which no registry serves: only the members the project
+// Stand-in for the maker's SOLRINEX.Framework library, its logging, which no registry serves: only the members the project
 // calls. Each entry is one line appended to the file named by the appSettings key "SOLRINEX.LogFile", by default
 // solrinex.log in the program's folder.
 using System;
