@@ -80,6 +80,13 @@ namespace SqlServerStandIn
         public readonly Dictionary<string, List<Column>> Tables = new Dictionary<string, List<Column>>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, List<Column>> TableTypes = new Dictionary<string, List<Column>>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, ProcDef> Procs = new Dictionary<string, ProcDef>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, string> Synonyms = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+
+        public string Resolve(string name)
+        {
+            string target;
+            return Synonyms.TryGetValue(name, out target) ? target : name;
+        }
 
         public Database(string name, string file)
         {
@@ -328,6 +335,7 @@ namespace SqlServerStandIn
         {
             Tok head = t[0];
             if (head.Is("CREATE") || head.Is("ALTER") || head.Is("DROP") || head.Is("TRUNCATE")) { Ddl(t, f); return; }
+            t = Prepare(t, f);
             string verb = head.Upper;
             if (verb == "WITH")
             {
@@ -371,6 +379,51 @@ namespace SqlServerStandIn
                 byte code = verb == "INSERT" ? (byte)0xC3 : verb == "DELETE" ? (byte)0xC4 : verb == "UPDATE" ? (byte)0xC5 : (byte)0;
                 if (code != 0) Output.Add(new RowCount { Cmd = code, Count = n });
             }
+        }
+
+        /// <summary>
+        /// Resolves synonyms, and turns each @xml.nodes('path') AS a(c) into a table of the selected
+        /// elements, whose a.c.value('xpath', 'type') reads a value of each.
+        /// </summary>
+        List<Tok> Prepare(List<Tok> input, Frame f)
+        {
+            var t = new List<Tok>(input);
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (t[i].IsName && (i == 0 || !t[i - 1].IsOp(".")) && Db.Synonyms.ContainsKey(t[i].Text))
+                    t[i] = new Tok(TokKind.Quoted, Db.Resolve(t[i].Text));
+                if (t[i].Kind == TokKind.Var && i + 7 < t.Count && t[i + 1].IsOp(".") && t[i + 2].Is("nodes") && t[i + 3].IsOp("("))
+                {
+                    string path = t[i + 4].Text;
+                    int j = i + 6;
+                    if (t[j].Is("AS")) j++;
+                    string alias = t[j].Text, col = t[j + 2].Text;
+                    string table = "xn_" + (++tempNo);
+                    Sql("CREATE TEMP TABLE [" + table + "] (node TEXT)");
+                    Db.Tables[table] = new List<Column> { new Column { Name = "node", Type = SqlType.NVarCharMax } };
+                    object xml = Var(f, t[i].Text).Value;
+                    if (!(xml is DBNull))
+                        foreach (var e in System.Xml.XPath.Extensions.XPathSelectElements(System.Xml.Linq.XDocument.Parse((string)xml), path))
+                            using (var cmd = Conn.CreateCommand())
+                            {
+                                cmd.CommandText = "INSERT INTO [" + table + "] VALUES (@n)";
+                                cmd.Parameters.Add(new SqliteParameter("@n", e.ToString()));
+                                cmd.ExecuteNonQuery();
+                            }
+                    t.RemoveRange(i, j + 4 - i);
+                    t.InsertRange(i, new[] { new Tok(TokKind.Quoted, table), new Tok(TokKind.Word, "AS"), new Tok(TokKind.Word, alias) });
+                    for (int k = 0; k + 9 < t.Count; k++)
+                    {
+                        if (t[k].Is(alias) && t[k + 1].IsOp(".") && t[k + 2].Is(col) && t[k + 3].IsOp(".") && t[k + 4].Is("value") && t[k + 5].IsOp("("))
+                        {
+                            var repl = Lexer.Lex("CAST(XMLVALUE(" + alias + ".node, '" + t[k + 6].Text.Replace("'", "''") + "') AS " + t[k + 8].Text + ")");
+                            t.RemoveRange(k, 10);
+                            t.InsertRange(k, repl);
+                        }
+                    }
+                }
+            }
+            return t;
         }
 
         static int IndexOfTop(List<Tok> t, string word)
@@ -424,6 +477,7 @@ namespace SqlServerStandIn
         /// <summary>Runs a query and types its columns from the catalog, the select list or the values.</summary>
         public ResultSet Query(List<Tok> t, Frame f, string unused)
         {
+            t = Prepare(t, f);
             var rewritten = Translator.Rewrite(t, n => Lookup(f.TableVars, n));
             string sql = string.Join(" ", rewritten.Select(x => x.Sql()));
             var declared = Translator.SelectListTypes(rewritten, n => { Variable v; return f.Vars.TryGetValue(n, out v) ? v.Type : null; });
@@ -515,7 +569,7 @@ namespace SqlServerStandIn
 
         void CreateTempTable(string name, List<Column> cols)
         {
-            Sql("CREATE TEMP TABLE [" + name + "] (" + string.Join(", ", cols.Select(c => "[" + c.Name + "] " + c.Type + (c.Type.IsString ? " COLLATE NOCASE" : ""))) + ")");
+            Sql("CREATE TEMP TABLE [" + name + "] (" + string.Join(", ", cols.Select(c => "[" + c.Name + "] " + c.Type + (c.Type.IsString || c.Type.Name == "uniqueidentifier" ? " COLLATE NOCASE" : ""))) + ")");
             Db.Tables[name] = cols;
         }
 
@@ -603,7 +657,7 @@ namespace SqlServerStandIn
             rs.Columns.Add(new Column { Name = "name", Type = new SqlType("nvarchar", 128) });
             rs.Columns.Add(new Column { Name = "tds_collation_100", Type = new SqlType("binary", 5) });
             rs.Columns.Add(new Column { Name = "collation_name", Type = new SqlType("nvarchar", 128) });
-            table = table.Split('.').Last().Trim('[', ']');
+            table = Db.Resolve(table.Split('.').Last().Trim('[', ']'));
             if (Db.Tables.TryGetValue(table, out cols))
             {
                 for (int k = 0; k < cols.Count; k++)
@@ -716,6 +770,13 @@ namespace SqlServerStandIn
                         while (!t[i].Is("AS")) i++;
                         p.Body = new Parser(t.GetRange(i + 1, t.Count - i - 1)).ParseAll();
                         Db.Procs[p.Name] = p;
+                        return;
+                    }
+                case "SYNONYM":
+                    {
+                        string name = NameAt(t, ref i);
+                        i++; // FOR
+                        Db.Synonyms[name] = NameAt(t, ref i);
                         return;
                     }
                 case "INDEX":
@@ -951,6 +1012,21 @@ namespace SqlServerStandIn
         public class RightStr : SqliteFunction
         {
             public override object Invoke(object[] a) { var s = Convert.ToString(a[0]); int n = Convert.ToInt32(a[1]); return s.Length <= n ? s : s.Substring(s.Length - n); }
+        }
+
+        /// <summary>XMLVALUE(element, xpath): the value of an attribute (@name), of the element itself (.), or of a child element.</summary>
+        [SqliteFunction(Name = "XMLVALUE", Arguments = 2, FuncType = FunctionType.Scalar)]
+        public class XmlValue : SqliteFunction
+        {
+            public override object Invoke(object[] a)
+            {
+                var e = System.Xml.Linq.XElement.Parse(Convert.ToString(a[0]));
+                string path = Convert.ToString(a[1]);
+                if (path.StartsWith("@")) { var at = e.Attribute(path.Substring(1)); return at == null ? (object)DBNull.Value : at.Value; }
+                if (path == ".") return e.Value;
+                var c = System.Xml.XPath.Extensions.XPathSelectElement(e, path);
+                return c == null ? (object)DBNull.Value : c.Value;
+            }
         }
 
         [SqliteFunction(Name = "DATEADD", Arguments = 3, FuncType = FunctionType.Scalar)]

@@ -634,7 +634,7 @@ namespace SqlServerStandIn
                 var toks = Lexer.Lex(trimmed);
                 int i = 2;
                 while (i + 1 < toks.Count && toks[i + 1].IsOp(".")) i += 2;
-                bulkTable = toks[i].Text;
+                bulkTable = ex.Db.Resolve(toks[i].Text);
                 bulkColumns = new List<string>();
                 int depth = 0;
                 for (int k = i + 1; k < toks.Count; k++)
