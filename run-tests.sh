@@ -10,12 +10,28 @@ dotnet build FleetTelematics.sln || exit 1
 
 run=$(mktemp -d)
 pids=()
-stop() { for p in "${pids[@]}"; do kill "$p" 2>/dev/null; done; }
+stop() {
+  [ -n "${RABBITMQ_NODENAME:-}" ] && /usr/lib/rabbitmq/bin/rabbitmqctl -q shutdown >/dev/null 2>&1
+  for p in "${pids[@]}"; do kill "$p" 2>/dev/null; done
+}
 trap stop EXIT
 
 mono stubs/SqlServer/bin/Debug/net48/SqlServerStandIn.exe --port "$SQLSERVER_PORT" --data "$run/sql" --scripts databases > "$run/sql.log" 2>&1 &
 pids+=($!)
 for _ in $(seq 120); do grep -q listening "$run/sql.log" && break; sleep 0.5; done
 grep -q listening "$run/sql.log" || { cat "$run/sql.log"; exit 1; }
+
+# The uplink queue's broker on 127.0.0.1:5672 (where the queue path .\private$\adminq leads), with its own
+# Erlang port mapper and node name.
+export RABBITMQ_NODENAME=fleettest@localhost RABBITMQ_NODE_IP_ADDRESS=127.0.0.1 RABBITMQ_NODE_PORT=5672
+export ERL_EPMD_ADDRESS=127.0.0.1 ERL_EPMD_PORT=4370 RABBITMQ_DIST_PORT=25673
+export RABBITMQ_MNESIA_BASE="$run/rabbitmq" RABBITMQ_LOG_BASE="$run/rabbitmq"
+export RABBITMQ_SERVER_ADDITIONAL_ERL_ARGS="-kernel inet_dist_use_interface {127,0,0,1}"
+epmd -address 127.0.0.1 -port "$ERL_EPMD_PORT" &
+pids+=($!)
+/usr/lib/rabbitmq/bin/rabbitmq-server > "$run/rabbitmq.log" 2>&1 &
+pids+=($!)
+for _ in $(seq 60); do /usr/lib/rabbitmq/bin/rabbitmqctl -q await_startup >/dev/null 2>&1 && break; sleep 1; done
+/usr/lib/rabbitmq/bin/rabbitmqctl -q await_startup || { cat "$run/rabbitmq.log"; exit 1; }
 
 dotnet test FleetTelematics.sln --no-build
