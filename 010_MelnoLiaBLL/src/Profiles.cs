@@ -13,6 +13,15 @@ namespace MelnoLia.BLL
 {
     public class Profiles
     {
+        /// <summary>
+        /// Which profiles GetProfiles lists; the values are the @Active codes of spDMLGetProfilesList.
+        /// </summary>
+        public enum ProfileFilter
+        {
+            ShowAll = 0,
+            ShowActive = 1
+        }
+
         public static decimal RegisterProfile(string certificateName, System.Guid requestId, string Name, string profileXML, int checksum, int HWVersion, int ProfileNumber, int ProfileVersion, bool isActive)
         {
             // XElement.Parse throws on malformed XML, so nothing is passed to the database for an
@@ -23,9 +32,9 @@ namespace MelnoLia.BLL
             return Dal.Profiles.RegisterProfile(certificateName, requestId, Name, XMLprofileXML, checksum, (byte)HWVersion, ProfileNumber, ProfileVersion, isActive);
         }
 
-        public static List<spDMLGetProfilesListResult> GetProfiles(string CertificateName, System.Guid requestId, int activeOnly)
+        public static List<spDMLGetProfilesListResult> GetProfiles(string CertificateName, System.Guid requestId, ProfileFilter activeOnly)
         {
-            return Dal.Profiles.GetProfiles(CertificateName, requestId, activeOnly);
+            return Dal.Profiles.GetProfiles(CertificateName, requestId, (int)activeOnly);
         }
 
         public static int DeactivateProfile(string CertificateName, System.Guid requestId, int profileId)

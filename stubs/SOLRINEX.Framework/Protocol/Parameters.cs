@@ -39,7 +39,10 @@ namespace SOLRINEX.Framework.Protocol.Unit.Interface.Parameters
         /// <summary>The largest value, or for a string the longest length.</summary>
         long MaxValue { get; }
     }
+}
 
+namespace SOLRINEX.Framework.Protocol.Unit.Catalogue
+{
     public class UnitParameter : IUnitParameter
     {
         public UnitParameter(string name, ParameterType type, long min, long max, bool writable, ParameterSecurityLevel level = ParameterSecurityLevel.Normal)
@@ -61,11 +64,11 @@ namespace SOLRINEX.Framework.Protocol.Unit.Interface.Parameters
     }
 
     /// <summary>The parameters of one firmware version.</summary>
-    public class UnitParameters
+    public class UnitParameterTable
     {
         private readonly IUnitParameter[] parameters;
 
-        public UnitParameters(IEnumerable<IUnitParameter> parameters)
+        public UnitParameterTable(IEnumerable<IUnitParameter> parameters)
         {
             this.parameters = parameters.ToArray();
         }
@@ -78,19 +81,21 @@ namespace SOLRINEX.Framework.Protocol.Unit.Interface.Parameters
 
     public class UnitProtocolVersion
     {
-        public UnitProtocolVersion(int firmware, UnitParameters parameters)
+        public UnitProtocolVersion(int firmware, UnitParameterTable parameters)
         {
             Firmware = firmware;
             UnitParameters = parameters;
         }
 
         public int Firmware { get; private set; }
-        public UnitParameters UnitParameters { get; private set; }
+        public UnitParameterTable UnitParameters { get; private set; }
     }
 }
 
 namespace SOLRINEX.Framework.Protocol.Unit.v4
 {
+    using SOLRINEX.Framework.Protocol.Unit.Catalogue;
+
     public class MajorVersionFactory
     {
         public static readonly MajorVersionFactory Factory = new MajorVersionFactory();
@@ -107,8 +112,8 @@ namespace SOLRINEX.Framework.Protocol.Unit.v4
             };
             versions = new Dictionary<int, UnitProtocolVersion>
             {
-                { 4100, new UnitProtocolVersion(4100, new UnitParameters(common)) },
-                { 4200, new UnitProtocolVersion(4200, new UnitParameters(common.Concat(new[] { new UnitParameter("DriverKeyTimeout", ParameterType.Short, 0, 600, true) }))) }
+                { 4100, new UnitProtocolVersion(4100, new UnitParameterTable(common)) },
+                { 4200, new UnitProtocolVersion(4200, new UnitParameterTable(common.Concat(new[] { new UnitParameter("DriverKeyTimeout", ParameterType.Short, 0, 600, true) }))) }
             };
         }
 
@@ -126,6 +131,8 @@ namespace SOLRINEX.Framework.Protocol.Unit.v4
 
 namespace SOLRINEX.Framework.Protocol.Unit.v5
 {
+    using SOLRINEX.Framework.Protocol.Unit.Catalogue;
+
     public class MajorVersionFactory
     {
         public static readonly MajorVersionFactory Factory = new MajorVersionFactory();
@@ -144,9 +151,9 @@ namespace SOLRINEX.Framework.Protocol.Unit.v5
             var gps = new UnitParameter("GpsFilter", ParameterType.Byte, 0, 10, true);
             versions = new Dictionary<int, UnitProtocolVersion>
             {
-                { 5300, new UnitProtocolVersion(5300, new UnitParameters(common)) },
-                { 5348, new UnitProtocolVersion(5348, new UnitParameters(common.Concat(new[] { gps }))) },
-                { 5400, new UnitProtocolVersion(5400, new UnitParameters(common.Concat(new IUnitParameter[] { gps, new UnitParameter("SerialNumber", ParameterType.String, 0, 10, false) }))) }
+                { 5300, new UnitProtocolVersion(5300, new UnitParameterTable(common)) },
+                { 5348, new UnitProtocolVersion(5348, new UnitParameterTable(common.Concat(new[] { gps }))) },
+                { 5400, new UnitProtocolVersion(5400, new UnitParameterTable(common.Concat(new IUnitParameter[] { gps, new UnitParameter("SerialNumber", ParameterType.String, 0, 10, false) }))) }
             };
         }
 
