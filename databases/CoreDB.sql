@@ -187,8 +187,8 @@ AS
 BEGIN
     SET NOCOUNT ON
     SELECT i.TaskID, CAST(CASE WHEN t.TaskId IS NULL THEN 0 ELSE 1 END AS bit) AS IsTaskExists,
-           CAST(t.Status AS tinyint) AS OldTaskStatus,
-           CAST(CASE WHEN t.Status IN (0, 1) THEN 1 ELSE 0 END AS bit) AS IsChange, t.UnitId AS UnitID
+           CAST(ISNULL(t.Status, 0) AS tinyint) AS OldTaskStatus,
+           CAST(CASE WHEN t.Status IN (0, 1) THEN 1 ELSE 0 END AS bit) AS IsChange, ISNULL(t.UnitId, 0) AS UnitID
     FROM @InputTableUpdateVal i LEFT JOIN dbo.UplinkTasks t ON t.TaskId = i.TaskID
     UPDATE dbo.UplinkTasks
     SET Status = ISNULL((SELECT i.TaskStatus FROM @InputTableUpdateVal i WHERE i.TaskID = UplinkTasks.TaskId), Status),
