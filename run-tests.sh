@@ -34,12 +34,14 @@ pids+=($!)
 for _ in $(seq 60); do /usr/lib/rabbitmq/bin/rabbitmqctl -q await_startup >/dev/null 2>&1 && break; sleep 1; done
 /usr/lib/rabbitmq/bin/rabbitmqctl -q await_startup || { cat "$run/rabbitmq.log"; exit 1; }
 
-# The MelnoLia service as deployed, with its web.config pointed at this run's stand-in, port and package folder.
-export MELNOLIA_URL=http://127.0.0.1:8091/MelnoLia/
-mkdir -p "$run/packages"
+# The MelnoLia service as deployed: the service host beside MelnoLia.dll with the service's web.config as its
+# configuration, pointed at this run's stand-in, port and package folder.
+export MELNOLIA_URL=http://127.0.0.1:8091/MelnoLia/ MELNOLIA_PACKAGES="$run/packages"
+mkdir -p "$run/packages" "$run/MelnoLia"
+cp 009_MelnoLia/bin/Debug/net48/*.dll stubs/SOLRINEX.ServiceHost/bin/Debug/net48/SOLRINEX.ServiceHost.exe "$run/MelnoLia/"
 sed -e "s/127.0.0.1,14330/127.0.0.1,$SQLSERVER_PORT/g" -e "s#127.0.0.1:8090/#127.0.0.1:8091/#g" \
-    -e "s#<value>.run/packages</value>#<value>$run/packages</value>#" 009_MelnoLia/web.config > "$run/MelnoLia.web.config"
-mono stubs/SOLRINEX.ServiceHost/bin/Debug/net48/SOLRINEX.ServiceHost.exe 009_MelnoLia/bin/Debug/net48/MelnoLia.dll "$run/MelnoLia.web.config" > "$run/host.log" 2>&1 &
+    -e "s#<value>.run/packages</value>#<value>$run/packages</value>#" 009_MelnoLia/web.config > "$run/MelnoLia/SOLRINEX.ServiceHost.exe.config"
+mono "$run/MelnoLia/SOLRINEX.ServiceHost.exe" "$run/MelnoLia/MelnoLia.dll" > "$run/host.log" 2>&1 &
 pids+=($!)
 for _ in $(seq 120); do grep -q "services open" "$run/host.log" && break; sleep 0.5; done
 grep -q "services open" "$run/host.log" || { cat "$run/host.log"; exit 1; }

@@ -26,7 +26,7 @@ CREATE TABLE dbo.Packages (
     CreationTime smalldatetime NOT NULL,
     ModificationTime smalldatetime NOT NULL,
     Description varchar(1000) NULL,
-    AvailabilityTypeID int NOT NULL,
+    AvailabilityTypeID int NOT NULL REFERENCES dbo.AvailabilityTypes (AvailabilityTypeID),
     Retired bit NOT NULL DEFAULT (0),
     RestartTimeout int NULL
 )
@@ -34,7 +34,7 @@ GO
 
 CREATE TABLE dbo.PackageModules (
     ModuleID int IDENTITY(1,1) NOT NULL PRIMARY KEY,
-    PackageID int NOT NULL,
+    PackageID int NOT NULL REFERENCES dbo.Packages (PackageID),
     Name varchar(100) NOT NULL,
     Version int NOT NULL,
     FileName varchar(256) NOT NULL,
@@ -44,8 +44,8 @@ CREATE TABLE dbo.PackageModules (
 GO
 
 CREATE TABLE dbo.PackageSupportsDeviceVersions (
-    PackageID int NOT NULL,
-    DeviceVersionID smallint NOT NULL,
+    PackageID int NOT NULL REFERENCES dbo.Packages (PackageID),
+    DeviceVersionID smallint NOT NULL REFERENCES dbo.DeviceVersions (DeviceVersionID),
     PRIMARY KEY (PackageID, DeviceVersionID)
 )
 GO

@@ -81,6 +81,7 @@ namespace SqlServerStandIn
         public readonly Dictionary<string, List<Column>> TableTypes = new Dictionary<string, List<Column>>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, ProcDef> Procs = new Dictionary<string, ProcDef>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, string> Synonyms = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+        public bool HasForeignKeys;
 
         public string Resolve(string name)
         {
@@ -373,8 +374,10 @@ namespace SqlServerStandIn
             using (var cmd = Command(text, t, f))
             {
                 int n;
+                if (Db.HasForeignKeys) Sql("SAVEPOINT fk");
                 try { n = cmd.ExecuteNonQuery(); }
-                catch (SqliteException e) { throw Translate(e); }
+                catch (SqliteException e) { if (Db.HasForeignKeys) Sql("ROLLBACK TO fk; RELEASE fk"); throw Translate(e); }
+                if (Db.HasForeignKeys) CheckForeignKeys(verb);
                 f.RowCount = n;
                 byte code = verb == "INSERT" ? (byte)0xC3 : verb == "DELETE" ? (byte)0xC4 : verb == "UPDATE" ? (byte)0xC5 : (byte)0;
                 if (code != 0) Output.Add(new RowCount { Cmd = code, Count = n });
@@ -424,6 +427,32 @@ namespace SqlServerStandIn
                 }
             }
             return t;
+        }
+
+        /// <summary>
+        /// Undoes the statement and answers SQL Server's error 547 when it left a row without its parent (or a
+        /// parent without a row its children need).
+        /// </summary>
+        void CheckForeignKeys(string verb)
+        {
+            string child = null, parent = null, from = null, to = null;
+            using (var cmd = Conn.CreateCommand())
+            {
+                cmd.CommandText = "PRAGMA foreign_key_check";
+                using (var r = cmd.ExecuteReader())
+                    if (r.Read()) { child = r.GetString(0); parent = r.GetString(2); from = Convert.ToString(r.GetValue(3)); }
+            }
+            if (child == null) { Sql("RELEASE fk"); return; }
+            using (var cmd = Conn.CreateCommand())
+            {
+                cmd.CommandText = "PRAGMA foreign_key_list([" + child + "])";
+                using (var r = cmd.ExecuteReader())
+                    while (r.Read()) if (Convert.ToString(r.GetValue(0)) == from) { from = r.GetString(3); to = r.GetString(4); break; }
+            }
+            Sql("ROLLBACK TO fk; RELEASE fk");
+            throw verb == "DELETE"
+                ? new SqlError(547, "The DELETE statement conflicted with the REFERENCE constraint \"FK_" + child + "_" + parent + "\". The conflict occurred in database \"" + Db.Name + "\", table \"dbo." + child + "\", column '" + from + "'.")
+                : new SqlError(547, "The " + verb + " statement conflicted with the FOREIGN KEY constraint \"FK_" + child + "_" + parent + "\". The conflict occurred in database \"" + Db.Name + "\", table \"dbo." + parent + "\", column '" + to + "'.");
         }
 
         static int IndexOfTop(List<Tok> t, string word)
@@ -818,6 +847,14 @@ namespace SqlServerStandIn
 
         List<Column> ParseColumns(List<Tok> t) => ParseColumns(t, out _, out _);
 
+        /// <summary>"REFERENCES parent (column)" from the parent's name at t[i].</summary>
+        string References(List<Tok> t, int i)
+        {
+            string parent = NameAt(t, ref i);
+            Db.HasForeignKeys = true;
+            return "REFERENCES [" + parent + "] (" + string.Join(", ", GroupAt(t, i).Where(x => x.IsName).Select(x => "[" + x.Text + "]")) + ")";
+        }
+
         List<Column> ParseColumns(List<Tok> t, out List<string> keys, out List<string> uniques)
         {
             keys = new List<string>();
@@ -836,7 +873,14 @@ namespace SqlServerStandIn
                     else uniques.Add("UNIQUE (" + string.Join(", ", names.Select(n => "[" + n + "]")) + ")");
                     continue;
                 }
-                if (item[i].Is("FOREIGN") || item[i].Is("CHECK") || item[i].Is("INDEX")) continue;
+                if (item[i].Is("FOREIGN"))
+                {
+                    var from = GroupAt(item, i + 2);
+                    int r = i + 2 + from.Count + 2;
+                    uniques.Add("FOREIGN KEY (" + string.Join(", ", from.Where(x => x.IsName).Select(x => "[" + x.Text + "]")) + ") " + References(item, r + 1));
+                    continue;
+                }
+                if (item[i].Is("CHECK") || item[i].Is("INDEX")) continue;
                 var c = new Column { Name = item[0].Text };
                 i = 1;
                 c.Type = SqlType.Parse(item, ref i);
@@ -854,7 +898,14 @@ namespace SqlServerStandIn
                         else c.Default = new List<Tok> { item[i++] };
                         continue;
                     }
-                    if (k.Is("REFERENCES")) { i += 2; while (i < item.Count && (item[i].IsOp(".") || item[i].IsName) && !item[i].Is("NOT") && !item[i].Is("NULL") && !item[i].Is("DEFAULT")) i++; if (i < item.Count && item[i].IsOp("(")) i += GroupAt(item, i).Count + 2; continue; }
+                    if (k.Is("REFERENCES"))
+                    {
+                        uniques.Add("FOREIGN KEY ([" + c.Name + "]) " + References(item, i + 1));
+                        i += 2;
+                        while (i < item.Count && (item[i].IsOp(".") || item[i].IsName) && !item[i].Is("NOT") && !item[i].Is("NULL") && !item[i].Is("DEFAULT")) i++;
+                        if (i < item.Count && item[i].IsOp("(")) i += GroupAt(item, i).Count + 2;
+                        continue;
+                    }
                     i++;
                 }
                 cols.Add(c);
