@@ -80,7 +80,7 @@ namespace MelnoLia
 
                     // int.Parse assumes every device ID is numeric text. ToDictionary throws if
                     // two devices parse to the same ID.
-                    var devices = PackageOperations.GetDevices(unitIDs).ToDictionary(d => int.Parse(d.ID));
+                    var devices = PackageOperations.GetDevices(unitIDs.Except(PackageOperations.GetNonexistentDeviceIDs(unitIDs)).ToArray()).ToDictionary(d => int.Parse(d.ID));
                     var badParams = new List<GetParameterResult>();
                     foreach (GetParameterResult parameter in results)
                     {
