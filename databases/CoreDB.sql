@@ -231,12 +231,14 @@ AS
     FROM dbo.Profiles WHERE ProfileID = @ProfileID
 GO
 
--- Both answer the number of profiles changed: 0 for an unknown profile
+-- Both answer 0, or 1 for an unknown profile
 CREATE PROCEDURE dbo.spDMLProfileActivate @ClientCertificateId varchar(100), @RequestID uniqueidentifier, @ProfileID int
 AS
 BEGIN
     UPDATE dbo.Profiles SET Active = 1 WHERE ProfileID = @ProfileID
-    RETURN @@ROWCOUNT
+    IF @@ROWCOUNT = 0
+        RETURN 1
+    RETURN 0
 END
 GO
 
@@ -244,7 +246,9 @@ CREATE PROCEDURE dbo.spDMLProfileDeactivate @ClientCertificateId varchar(100), @
 AS
 BEGIN
     UPDATE dbo.Profiles SET Active = 0 WHERE ProfileID = @ProfileID
-    RETURN @@ROWCOUNT
+    IF @@ROWCOUNT = 0
+        RETURN 1
+    RETURN 0
 END
 GO
 

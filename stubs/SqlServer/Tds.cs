@@ -420,7 +420,8 @@ namespace SqlServerStandIn
             }
             if (ti.Type.IsBinary) return d;
             bool wide = ti.Code == 0xE7 || ti.Code == 0xEF || ti.Code == 0x63 || ti.Code == 0xF1;
-            return wide ? Encoding.Unicode.GetString(d) : Encoding.GetEncoding(1252).GetString(d);
+            string text = wide ? Encoding.Unicode.GetString(d) : Encoding.GetEncoding(1252).GetString(d);
+            return ti.Code == 0xF1 ? text.TrimStart('\uFEFF') : text;
         }
 
         object Variant()
