@@ -68,6 +68,9 @@ CREATE TABLE dbo.Units (
 )
 GO
 
+CREATE UNIQUE INDEX IX_Units_IMEI ON dbo.Units (IMEI) WHERE IMEI IS NOT NULL
+GO
+
 CREATE SYNONYM dbo.vsynUnits FOR dbo.Units
 GO
 
@@ -282,7 +285,8 @@ BEGIN
 END
 GO
 
--- One row per unit of <UnitsList><Unit UnitID="5"/>...</UnitsList> with its error; RETURN 1 for an unknown adaptor
+-- One row per unit of <UnitsList><Unit UnitID="5"/>...</UnitsList> with its error (an AdaptorRegistration.AdaptorError
+-- name, NULL for success); RETURN 1 for an unknown adaptor
 CREATE PROCEDURE dbo.spDMLRegisterUnitsListToAdaptor @AdaptorName nvarchar(50), @XmlUnits xml, @ClientCertificateId varchar(100), @RequestID uniqueidentifier
 AS
 BEGIN
@@ -293,8 +297,8 @@ BEGIN
         RETURN 1
     DECLARE @Units TABLE (UnitId int NOT NULL, Error nvarchar(100) NULL)
     INSERT INTO @Units (UnitId) SELECT u.c.value('@UnitID', 'int') FROM @XmlUnits.nodes('/UnitsList/Unit') AS u(c)
-    UPDATE @Units SET Error = 'Unit does not exist' WHERE CAST(UnitId AS varchar(10)) NOT IN (SELECT U_Id FROM dbo.Units)
-    UPDATE @Units SET Error = 'Unit is already registered to the adaptor'
+    UPDATE @Units SET Error = 'NoSuchUnitID' WHERE CAST(UnitId AS varchar(10)) NOT IN (SELECT U_Id FROM dbo.Units)
+    UPDATE @Units SET Error = 'UnitAdaptorConnectionExists'
     WHERE Error IS NULL AND UnitId IN (SELECT UnitID FROM dbo.AdaptorUnits WHERE AdaptorID = @AdaptorID)
     INSERT INTO dbo.AdaptorUnits (AdaptorID, UnitID) SELECT @AdaptorID, UnitId FROM @Units WHERE Error IS NULL
     SELECT UnitId, Error FROM @Units
@@ -312,8 +316,8 @@ BEGIN
         RETURN 1
     DECLARE @Units TABLE (UnitId int NOT NULL, Error nvarchar(100) NULL)
     INSERT INTO @Units (UnitId) SELECT u.c.value('@UnitID', 'int') FROM @XmlUnits.nodes('/UnitsList/Unit') AS u(c)
-    UPDATE @Units SET Error = 'Unit does not exist' WHERE CAST(UnitId AS varchar(10)) NOT IN (SELECT U_Id FROM dbo.Units)
-    UPDATE @Units SET Error = 'Unit is not registered to the adaptor'
+    UPDATE @Units SET Error = 'NoSuchUnitID' WHERE CAST(UnitId AS varchar(10)) NOT IN (SELECT U_Id FROM dbo.Units)
+    UPDATE @Units SET Error = 'NoSuchUnitAdaptorConnection'
     WHERE Error IS NULL AND UnitId NOT IN (SELECT UnitID FROM dbo.AdaptorUnits WHERE AdaptorID = @AdaptorID)
     DELETE FROM dbo.AdaptorUnits WHERE AdaptorID = @AdaptorID AND UnitID IN (SELECT UnitId FROM @Units WHERE Error IS NULL)
     SELECT UnitId, Error FROM @Units

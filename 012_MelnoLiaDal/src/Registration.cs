@@ -182,10 +182,12 @@ namespace MelnoLia.Dal
 
             // All valid rows are written in one bulk operation after the loop; no rows reach the
             // database before this point.
+            // WriteToDb clears the bulk table, so the enrolled rows are copied for the return first.
+            DataTable enrolledUnits = vsynUnitsTable.Copy();
             manager.WriteToDb();
             // The returned table holds the enrolled rows followed by the rejected ones, each
             // rejected row carrying its message in the Error column.
-            return PrepareForReturn(vsynUnitsTable, unitIMEIsInDb);
+            return PrepareForReturn(enrolledUnits, unitIMEIsInDb);
         }
 
         /// <summary>
