@@ -46,4 +46,17 @@ pids+=($!)
 for _ in $(seq 120); do grep -q "services open" "$run/host.log" && break; sleep 0.5; done
 grep -q "services open" "$run/host.log" || { cat "$run/host.log"; exit 1; }
 
+# The DMC console as served: its site (pages, bin, web.config pointed at this run's stand-in) behind nginx and
+# fastcgi-mono-server4.
+export DMC_URL=http://127.0.0.1:8081/
+mkdir -p "$run/dmc" "$run/.run/nginx-tmp"
+cp -r 008_SOLRINEXDMC/Global.asax 008_SOLRINEXDMC/Views 008_SOLRINEXDMC/bin "$run/dmc/"
+sed -e "s/127.0.0.1,14330/127.0.0.1,$SQLSERVER_PORT/g" 008_SOLRINEXDMC/web.config > "$run/dmc/web.config"
+sed -e "s/127.0.0.1:8080/127.0.0.1:8081/" -e "s/127.0.0.1:9000/127.0.0.1:9001/" -e "s#root 008_SOLRINEXDMC#root dmc#" 008_SOLRINEXDMC/nginx.conf > "$run/nginx.conf"
+fastcgi-mono-server4 /applications=/:"$run/dmc" /socket=tcp:127.0.0.1:9001 > "$run/fastcgi.log" 2>&1 &
+pids+=($!)
+nginx -p "$run/" -c "$run/nginx.conf" > "$run/nginx.log" 2>&1 &
+pids+=($!)
+for _ in $(seq 120); do curl -s -o /dev/null -m 5 "$DMC_URL" && break; sleep 0.5; done
+
 dotnet test FleetTelematics.sln --no-build

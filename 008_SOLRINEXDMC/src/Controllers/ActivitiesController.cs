@@ -97,7 +97,7 @@ namespace SOLRINEX.DMC.Controllers
       public ActionResult _OUAutoComplete(string text)
       {
          CreateEMOUInterface();
-         List<OrganizationalUnit> parameters = emou.GetOrganizationalUnit(text, EMOU.Filter.Name);        
+         List<OrganizationalUnit> parameters = emou.GetOrganizationalUnit(text, EMOU.Filter.StartsWith);        
          List<SelectListItem> _parameters = new SelectList(parameters.ToList<OrganizationalUnit>(), "Id", "Name").ToList<SelectListItem>();
          JsonResult result = new JsonResult
          {

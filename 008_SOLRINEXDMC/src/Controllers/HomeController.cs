@@ -71,7 +71,7 @@ namespace SOLRINEX.DMC.Controllers
       {
          CreateEMOUInterface();
          // Looks up organisational units by name.
-         List<OrganizationalUnit> parameters = emou.GetOrganizationalUnit(text, EMOU.Filter.Name);
+         List<OrganizationalUnit> parameters = emou.GetOrganizationalUnit(text, EMOU.Filter.StartsWith);
          try
          {
             foreach (var item in parameters)

@@ -1,0 +1,1 @@
+<%@ Application Codebehind="Global.asax.cs" Inherits="SOLRINEX.DMC.MvcApplication" Language="C#" %>
