@@ -97,7 +97,8 @@ namespace SqlServerStandIn
 
         public SqliteConnection Connect()
         {
-            var c = new SqliteConnection("Data Source=" + File + ";Default Timeout=30");
+            // WAL: readers and a writer do not block each other.
+            var c = new SqliteConnection("Data Source=" + File + ";Default Timeout=30;Journal Mode=Wal");
             c.Open();
             return c;
         }
@@ -264,7 +265,7 @@ namespace SqlServerStandIn
                         break;
                     }
                 case TranStmt tr:
-                    if (tr.Kind == "BEGIN") { if (TranCount++ == 0) Sql("BEGIN"); }
+                    if (tr.Kind == "BEGIN") { if (TranCount++ == 0) Sql("BEGIN IMMEDIATE"); }
                     else if (tr.Kind == "COMMIT") { if (TranCount > 0 && --TranCount == 0) Sql("COMMIT"); }
                     else { if (TranCount > 0) Sql("ROLLBACK"); TranCount = 0; }
                     break;
@@ -374,10 +375,21 @@ namespace SqlServerStandIn
             using (var cmd = Command(text, t, f))
             {
                 int n;
-                if (Db.HasForeignKeys) Sql("SAVEPOINT fk");
-                try { n = cmd.ExecuteNonQuery(); }
-                catch (SqliteException e) { if (Db.HasForeignKeys) Sql("ROLLBACK TO fk; RELEASE fk"); throw Translate(e); }
-                if (Db.HasForeignKeys) CheckForeignKeys(verb);
+                bool guard = Db.HasForeignKeys, own = guard && TranCount == 0, done = false;
+                if (guard) Sql(own ? "BEGIN IMMEDIATE" : "SAVEPOINT fk");
+                try
+                {
+                    try { n = cmd.ExecuteNonQuery(); }
+                    catch (SqliteException e) { throw Translate(e); }
+                    string violation = guard ? ForeignKeyViolation(verb) : null;
+                    if (violation != null) throw new SqlError(547, violation);
+                    if (guard) Sql(own ? "COMMIT" : "RELEASE fk");
+                    done = true;
+                }
+                finally
+                {
+                    if (guard && !done) Sql(own ? "ROLLBACK" : "ROLLBACK TO fk; RELEASE fk");
+                }
                 f.RowCount = n;
                 byte code = verb == "INSERT" ? (byte)0xC3 : verb == "DELETE" ? (byte)0xC4 : verb == "UPDATE" ? (byte)0xC5 : (byte)0;
                 if (code != 0) Output.Add(new RowCount { Cmd = code, Count = n });
@@ -430,10 +442,10 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// Undoes the statement and answers SQL Server's error 547 when it left a row without its parent (or a
-        /// parent without a row its children need).
+        /// SQL Server's error 547 when the statement left a row without its parent (or a parent without a row its
+        /// children need); the caller then undoes the statement.
         /// </summary>
-        void CheckForeignKeys(string verb)
+        string ForeignKeyViolation(string verb)
         {
             string child = null, parent = null, from = null, to = null;
             using (var cmd = Conn.CreateCommand())
@@ -442,17 +454,16 @@ namespace SqlServerStandIn
                 using (var r = cmd.ExecuteReader())
                     if (r.Read()) { child = r.GetString(0); parent = r.GetString(2); from = Convert.ToString(r.GetValue(3)); }
             }
-            if (child == null) { Sql("RELEASE fk"); return; }
+            if (child == null) return null;
             using (var cmd = Conn.CreateCommand())
             {
                 cmd.CommandText = "PRAGMA foreign_key_list([" + child + "])";
                 using (var r = cmd.ExecuteReader())
                     while (r.Read()) if (Convert.ToString(r.GetValue(0)) == from) { from = r.GetString(3); to = r.GetString(4); break; }
             }
-            Sql("ROLLBACK TO fk; RELEASE fk");
-            throw verb == "DELETE"
-                ? new SqlError(547, "The DELETE statement conflicted with the REFERENCE constraint \"FK_" + child + "_" + parent + "\". The conflict occurred in database \"" + Db.Name + "\", table \"dbo." + child + "\", column '" + from + "'.")
-                : new SqlError(547, "The " + verb + " statement conflicted with the FOREIGN KEY constraint \"FK_" + child + "_" + parent + "\". The conflict occurred in database \"" + Db.Name + "\", table \"dbo." + parent + "\", column '" + to + "'.");
+            return verb == "DELETE"
+                ? "The DELETE statement conflicted with the REFERENCE constraint \"FK_" + child + "_" + parent + "\". The conflict occurred in database \"" + Db.Name + "\", table \"dbo." + child + "\", column '" + from + "'."
+                : "The " + verb + " statement conflicted with the FOREIGN KEY constraint \"FK_" + child + "_" + parent + "\". The conflict occurred in database \"" + Db.Name + "\", table \"dbo." + parent + "\", column '" + to + "'.";
         }
 
         static int IndexOfTop(List<Tok> t, string word)
