@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 
 namespace Tests
 {
@@ -30,27 +28,9 @@ namespace Tests
 
         public string Unit(string prefix) => prefix + Tag;
 
-        public static void Exec(string sql, params object[] args)
-        {
-            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["SC2"].ConnectionString))
-            {
-                db.Open();
-                var cmd = new SqlCommand(sql, db);
-                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i]);
-                cmd.ExecuteNonQuery();
-            }
-        }
+        public static void Exec(string sql, params object[] args) => Databases.Scalar("SC2", sql, args);
 
-        public static object Scalar(string sql, params object[] args)
-        {
-            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["SC2"].ConnectionString))
-            {
-                db.Open();
-                var cmd = new SqlCommand(sql, db);
-                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i]);
-                return cmd.ExecuteScalar();
-            }
-        }
+        public static object Scalar(string sql, params object[] args) => Databases.Scalar("SC2", sql, args);
 
         static int Insert(string sql, params object[] args) => Convert.ToInt32(Scalar(sql + "; SELECT SCOPE_IDENTITY()", args));
     }

@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.ServiceModel;
 
 namespace Tests
@@ -22,27 +20,9 @@ namespace Tests
             return unitId;
         }
 
-        public static void Exec(string sql, params object[] args)
-        {
-            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["CoreDB"].ConnectionString))
-            {
-                db.Open();
-                var cmd = new SqlCommand(sql, db);
-                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i]);
-                cmd.ExecuteNonQuery();
-            }
-        }
+        public static void Exec(string sql, params object[] args) => Databases.Scalar("CoreDB", sql, args);
 
-        public static object Scalar(string sql, params object[] args)
-        {
-            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings["CoreDB"].ConnectionString))
-            {
-                db.Open();
-                var cmd = new SqlCommand(sql, db);
-                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i]);
-                return cmd.ExecuteScalar();
-            }
-        }
+        public static object Scalar(string sql, params object[] args) => Databases.Scalar("CoreDB", sql, args);
 
         public static T Client<T>(string service)
         {

@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.Data.SqlClient;
 
 namespace Tests
 {
@@ -12,5 +14,17 @@ namespace Tests
 
         /// <summary>A database no other test uses: the stand-in creates it empty on first use.</summary>
         public static string Fresh() => ConnectionString("t" + Guid.NewGuid().ToString("N"));
+
+        /// <summary>Runs sql with @p0, @p1... taken from args on the App.config connection string of that name.</summary>
+        public static object Scalar(string connectionName, string sql, object[] args)
+        {
+            using (var db = new SqlConnection(ConfigurationManager.ConnectionStrings[connectionName].ConnectionString))
+            {
+                db.Open();
+                var cmd = new SqlCommand(sql, db);
+                for (int i = 0; i < args.Length; i++) cmd.Parameters.AddWithValue("@p" + i, args[i]);
+                return cmd.ExecuteScalar();
+            }
+        }
     }
 }
