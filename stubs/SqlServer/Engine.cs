@@ -251,7 +251,7 @@ namespace SqlServerStandIn
                             toks.AddRange(sa.Items[k].Value);
                         }
                         toks.AddRange(sa.Rest);
-                        var rs = Query(toks, f, null);
+                        var rs = Query(toks, f);
                         f.RowCount = rs.Rows.Count;
                         if (rs.Rows.Count > 0)
                         {
@@ -320,7 +320,7 @@ namespace SqlServerStandIn
                 toks = new List<Tok> { new Tok(TokKind.Word, "SELECT") };
                 toks.AddRange(expr);
             }
-            var rs = Query(toks, f, null);
+            var rs = Query(toks, f);
             return rs.Rows.Count == 0 ? DBNull.Value : rs.Rows[0][0];
         }
 
@@ -362,7 +362,7 @@ namespace SqlServerStandIn
                     using (var cmd = Command(sql, rest, f)) f.RowCount = cmd.ExecuteNonQuery();
                     return;
                 }
-                var rs = Query(t, f, null);
+                var rs = Query(t, f);
                 f.RowCount = rs.Rows.Count;
                 if (FmtOnly) rs.Rows.Clear();
                 rs.Browse = Browse;
@@ -515,7 +515,7 @@ namespace SqlServerStandIn
         }
 
         /// <summary>Runs a query and types its columns from the catalog, the select list or the values.</summary>
-        public ResultSet Query(List<Tok> t, Frame f, string unused)
+        public ResultSet Query(List<Tok> t, Frame f)
         {
             t = Prepare(t, f);
             var rewritten = Translator.Rewrite(t, n => Lookup(f.TableVars, n));
@@ -632,7 +632,7 @@ namespace SqlServerStandIn
         }
 
         #region Procedures
-        public int Call(ProcDef p, List<KeyValuePair<string, object>> args, Frame caller, Dictionary<string, object> outputs)
+        public int Call(ProcDef p, List<KeyValuePair<string, object>> args, Dictionary<string, object> outputs)
         {
             var f = new Frame();
             for (int k = 0; k < p.Params.Count; k++)
@@ -677,7 +677,7 @@ namespace SqlServerStandIn
                 args.Add(new KeyValuePair<string, object>(a.Name, val));
             }
             var outs = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
-            int status = Call(p, args, f, outs);
+            int status = Call(p, args, outs);
             for (int k = 0; k < e.Args.Count; k++)
             {
                 var a = e.Args[k];

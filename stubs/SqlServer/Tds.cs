@@ -432,7 +432,7 @@ namespace SqlServerStandIn
             byte baseType = B();
             int props = B();
             var ti = new TypeInfoRead { Code = baseType };
-            var sub = new TdsReader(new byte[] { baseType }.Concat(Bytes(props)).Concat(new byte[0]).ToArray());
+            var sub = new TdsReader(new byte[] { baseType }.Concat(Bytes(props)).ToArray());
             switch (baseType)
             {
                 case 0x30: case 0x34: case 0x38: case 0x7F: case 0x32: case 0x3B: case 0x3E: case 0x3D: case 0x3A: case 0x3C: case 0x7A:
@@ -713,7 +713,7 @@ namespace SqlServerStandIn
                 ProcDef def;
                 if (!ex.Db.Procs.TryGetValue(proc, out def)) throw new SqlError(2812, "Could not find stored procedure '" + proc + "'.");
                 var args = ps.Select(p => new KeyValuePair<string, object>(string.IsNullOrEmpty(p.Name) ? null : p.Name.StartsWith("@") ? p.Name : "@" + p.Name, p.Value)).ToList();
-                status = ex.Call(def, args, new Frame(), outs);
+                status = ex.Call(def, args, outs);
             }
             WriteOutput(w, 0xFF, false);
             w.B(0x79).I32(status);
