@@ -1064,18 +1064,6 @@ namespace SqlServerStandIn
             public override object Invoke(object[] a) => (long)Convert.ToString(a[1]).IndexOf(Convert.ToString(a[0]), StringComparison.OrdinalIgnoreCase) + 1;
         }
 
-        [SqliteFunction(Name = "LEFTSTR", Arguments = 2, FuncType = FunctionType.Scalar)]
-        public class LeftStr : SqliteFunction
-        {
-            public override object Invoke(object[] a) { var s = Convert.ToString(a[0]); int n = Convert.ToInt32(a[1]); return s.Length <= n ? s : s.Substring(0, n); }
-        }
-
-        [SqliteFunction(Name = "RIGHTSTR", Arguments = 2, FuncType = FunctionType.Scalar)]
-        public class RightStr : SqliteFunction
-        {
-            public override object Invoke(object[] a) { var s = Convert.ToString(a[0]); int n = Convert.ToInt32(a[1]); return s.Length <= n ? s : s.Substring(s.Length - n); }
-        }
-
         /// <summary>XMLVALUE(element, xpath): the value of an attribute (@name), of the element itself (.), or of a child element.</summary>
         [SqliteFunction(Name = "XMLVALUE", Arguments = 2, FuncType = FunctionType.Scalar)]
         public class XmlValue : SqliteFunction
@@ -1088,47 +1076,6 @@ namespace SqlServerStandIn
                 if (path == ".") return e.Value;
                 var c = System.Xml.XPath.Extensions.XPathSelectElement(e, path);
                 return c == null ? (object)DBNull.Value : c.Value;
-            }
-        }
-
-        [SqliteFunction(Name = "DATEADD", Arguments = 3, FuncType = FunctionType.Scalar)]
-        public class DateAdd : SqliteFunction
-        {
-            public override object Invoke(object[] a)
-            {
-                var d = (DateTime)Values.To(a[2], SqlType.DateTime);
-                double n = Convert.ToDouble(a[1]);
-                switch (Convert.ToString(a[0]))
-                {
-                    case "year": case "yy": case "yyyy": d = d.AddYears((int)n); break;
-                    case "month": case "mm": case "m": d = d.AddMonths((int)n); break;
-                    case "day": case "dd": case "d": d = d.AddDays(n); break;
-                    case "hour": case "hh": d = d.AddHours(n); break;
-                    case "minute": case "mi": case "n": d = d.AddMinutes(n); break;
-                    case "second": case "ss": case "s": d = d.AddSeconds(n); break;
-                    default: d = d.AddMilliseconds(n); break;
-                }
-                return Values.ToSqlite(d);
-            }
-        }
-
-        [SqliteFunction(Name = "DATEDIFF", Arguments = 3, FuncType = FunctionType.Scalar)]
-        public class DateDiff : SqliteFunction
-        {
-            public override object Invoke(object[] a)
-            {
-                var x = (DateTime)Values.To(a[1], SqlType.DateTime);
-                var y = (DateTime)Values.To(a[2], SqlType.DateTime);
-                switch (Convert.ToString(a[0]))
-                {
-                    case "year": case "yy": case "yyyy": return (long)(y.Year - x.Year);
-                    case "month": case "mm": case "m": return (long)((y.Year - x.Year) * 12 + y.Month - x.Month);
-                    case "day": case "dd": case "d": return (long)(y.Date - x.Date).TotalDays;
-                    case "hour": case "hh": return (long)Math.Floor((y - x).TotalHours);
-                    case "minute": case "mi": case "n": return (long)Math.Floor((y - x).TotalMinutes);
-                    case "second": case "ss": case "s": return (long)Math.Floor((y - x).TotalSeconds);
-                    default: return (long)(y - x).TotalMilliseconds;
-                }
             }
         }
     }

@@ -640,18 +640,8 @@ namespace SqlServerStandIn
                     case "COUNT_BIG":
                         if (call) t[i] = new Tok(TokKind.Word, "COUNT");
                         break;
-                    case "LEFT":
-                    case "RIGHT":
-                        if (call) t[i] = new Tok(TokKind.Word, k.Upper + "STR");
-                        break;
                     case "SCOPE_IDENTITY":
-                    case "IDENT_CURRENT":
                         if (call) t[i] = new Tok(TokKind.Word, "last_insert_rowid");
-                        break;
-                    case "DATEADD":
-                    case "DATEDIFF":
-                    case "DATEPART":
-                        if (call && t[i + 2].Kind == TokKind.Word) t[i + 2] = new Tok(TokKind.String, t[i + 2].Text.ToLowerInvariant());
                         break;
                     case "WITH":
                         // table hints: WITH (NOLOCK)
