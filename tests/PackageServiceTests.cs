@@ -88,7 +88,9 @@ namespace Tests
             var service = new PackageRequests();
             service.AddNewPackage(version, "ga", 3, new[] { 500 }, null, new[] { Module("fw.hex") });
             service.SetLatestGAPackage(500, version);
-            Assert.Equal(version, service.GetLatestGAPackage(500).Version);
+            var client = CoreWorld.Client<IPackage>("PackageRequests");
+            Assert.Equal(version, client.GetLatestGAPackage(500).Version);
+            Assert.Null(client.GetLatestGAPackage(600));
 
             Assert.ThrowsAny<Exception>(() => service.UpdatePackageMetadata(version, "ga", 3, new[] { 500 }, true));
             Assert.ThrowsAny<Exception>(() => service.SetLatestGAPackage(600, version));

@@ -62,6 +62,14 @@ namespace Tests
         }
 
         [Fact]
+        public void ExecuteNonQuery_OfDecimalArithmetic_KeepsTheFraction()
+        {
+            var dal = NewDal();
+            dal.ExecuteNonQuery("UPDATE Items SET Price = Price * @percent / 100", CommandType.Text, new CommandParameter("@percent", 110));
+            Assert.Equal(new object[] { 1.10m, 2.75m, 13.20m }, dal.ExecuteQuery("SELECT Price FROM Items ORDER BY Id").Rows.Cast<DataRow>().Select(r => r[0]));
+        }
+
+        [Fact]
         public void ExecuteProcedureScalar_ReturnsTheFirstCellOfTheFirstRow()
         {
             var dal = NewDal();

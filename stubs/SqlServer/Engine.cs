@@ -64,7 +64,6 @@ namespace SqlServerStandIn
     }
 
     class ReturnSignal : Exception { public int Status; }
-    class FlowSignal : Exception { public bool Break; }
 
     public class Frame
     {
@@ -200,20 +199,9 @@ namespace SqlServerStandIn
             {
                 case BlockStmt b: RunAll(b.Body, f); break;
                 case IfStmt c:
-                    if (!c.Loop)
-                    {
-                        if (Truth(c.Cond, f)) Run(c.Then, f);
-                        else if (c.Else != null) Run(c.Else, f);
-                        break;
-                    }
-                    for (int n = 0; Truth(c.Cond, f); n++)
-                    {
-                        if (n > 1000000) throw new SqlError(50000, "WHILE loop runs away");
-                        try { Run(c.Then, f); }
-                        catch (FlowSignal fl) { if (fl.Break) break; }
-                    }
+                    if (Truth(c.Cond, f)) Run(c.Then, f);
+                    else if (c.Else != null) Run(c.Else, f);
                     break;
-                case FlowStmt fs: throw new FlowSignal { Break = fs.Break };
                 case DeclareStmt d:
                     if (d.TableDef != null)
                     {
@@ -229,10 +217,7 @@ namespace SqlServerStandIn
                 case SetVarStmt sv:
                     {
                         var target = Var(f, sv.Name);
-                        object val = Scalar(sv.Expr, f);
-                        if (sv.Op == "+=") val = Values.Add(target.Value, val);
-                        if (sv.Op == "-=") val = Convert.ToDecimal(target.Value) - Convert.ToDecimal(val);
-                        target.Value = Values.To(val, target.Type);
+                        target.Value = Values.To(Scalar(sv.Expr, f), target.Type);
                         break;
                     }
                 case SetOptionStmt so:
@@ -269,13 +254,6 @@ namespace SqlServerStandIn
                     else if (tr.Kind == "COMMIT") { if (TranCount > 0 && --TranCount == 0) Sql("COMMIT"); }
                     else { if (TranCount > 0) Sql("ROLLBACK"); TranCount = 0; }
                     break;
-                case RaiseStmt ra:
-                    {
-                        var args = SplitArgs(ra.Args.Count > 0 && ra.Args[0].IsOp("(") ? ra.Args.GetRange(1, ra.Args.Count - 2) : ra.Args);
-                        if (args.Count == 0) throw new SqlError(50000, "An error was raised");
-                        object msg = Scalar(args[args.Count >= 3 && args[0].Count == 1 && args[0][0].Kind == TokKind.Number ? 1 : 0], f);
-                        throw new SqlError(50000, Convert.ToString(msg, CultureInfo.InvariantCulture));
-                    }
                 case SqlStmt q: RunSql(q.Toks, f); break;
                 case WaitStmt w: System.Threading.Thread.Sleep(TimeSpan.Parse(Convert.ToString(Scalar(w.Delay, f), CultureInfo.InvariantCulture), CultureInfo.InvariantCulture)); break;
             }
@@ -336,7 +314,7 @@ namespace SqlServerStandIn
         void RunSql(List<Tok> t, Frame f)
         {
             Tok head = t[0];
-            if (head.Is("CREATE") || head.Is("ALTER") || head.Is("DROP") || head.Is("TRUNCATE")) { Ddl(t, f); return; }
+            if (head.Is("CREATE")) { Ddl(t, f); return; }
             t = Prepare(t, f);
             string verb = head.Upper;
             if (verb == "WITH")
@@ -351,17 +329,6 @@ namespace SqlServerStandIn
             }
             if (verb == "SELECT")
             {
-                int into = IndexOfTop(t, "INTO");
-                if (into > 0)
-                {
-                    // SELECT ... INTO #t FROM ... -> CREATE TEMP TABLE AS
-                    var target = t[into + 1];
-                    var rest = new List<Tok>(t);
-                    rest.RemoveRange(into, 2);
-                    var sql = "CREATE TEMP TABLE " + Translator.Rewrite(new List<Tok> { target }, null)[0].Sql() + " AS " + Translator.ToSqlite(rest, n => Lookup(f.TableVars, n));
-                    using (var cmd = Command(sql, rest, f)) f.RowCount = cmd.ExecuteNonQuery();
-                    return;
-                }
                 var rs = Query(t, f);
                 f.RowCount = rs.Rows.Count;
                 if (FmtOnly) rs.Rows.Clear();
@@ -466,18 +433,6 @@ namespace SqlServerStandIn
                 : "The " + verb + " statement conflicted with the FOREIGN KEY constraint \"FK_" + child + "_" + parent + "\". The conflict occurred in database \"" + Db.Name + "\", table \"dbo." + parent + "\", column '" + to + "'.";
         }
 
-        static int IndexOfTop(List<Tok> t, string word)
-        {
-            int d = 0;
-            for (int i = 0; i < t.Count; i++)
-            {
-                if (t[i].IsOp("(")) d++;
-                else if (t[i].IsOp(")")) d--;
-                else if (d == 0 && t[i].Is(word)) return i;
-            }
-            return -1;
-        }
-
         static string Lookup(Dictionary<string, string> map, string key)
         {
             string v;
@@ -506,7 +461,7 @@ namespace SqlServerStandIn
                 if (k.Text.StartsWith("@@"))
                 {
                     string up = k.Text.ToUpperInvariant();
-                    value = up == "@@ROWCOUNT" ? f.RowCount : up == "@@TRANCOUNT" ? (object)TranCount : up == "@@SPID" ? 51 : (object)DBNull.Value;
+                    value = up == "@@ROWCOUNT" ? f.RowCount : up == "@@TRANCOUNT" ? (object)TranCount : (object)DBNull.Value;
                 }
                 else value = Var(f, k.Text).Value;
                 cmd.Parameters.Add(new SqliteParameter(name, Values.ToSqlite(value)));
@@ -519,7 +474,7 @@ namespace SqlServerStandIn
         {
             t = Prepare(t, f);
             var rewritten = Translator.Rewrite(t, n => Lookup(f.TableVars, n));
-            string sql = string.Join(" ", rewritten.Select(x => x.Sql()));
+            string sql = Translator.Text(rewritten);
             var declared = Translator.SelectListTypes(rewritten, n => { Variable v; return f.Vars.TryGetValue(n, out v) ? v.Type : null; });
             var rs = new ResultSet();
             using (var cmd = Command(sql, t, f))
@@ -559,7 +514,7 @@ namespace SqlServerStandIn
                         if (def != null)
                         {
                             type = def.Type;
-                            col.Nullable = def.Nullable;
+                            col.Nullable = def.Nullable || raw.Any(x => x[i] is DBNull); // the outer side of a join
                             col.Identity = def.Identity;
                             col.Key = def.Key;
                             col.BaseTable = bt;
@@ -609,7 +564,7 @@ namespace SqlServerStandIn
 
         void CreateTempTable(string name, List<Column> cols)
         {
-            Sql("CREATE TEMP TABLE [" + name + "] (" + string.Join(", ", cols.Select(c => "[" + c.Name + "] " + c.Type + (c.Type.IsString || c.Type.Name == "uniqueidentifier" ? " COLLATE NOCASE" : ""))) + ")");
+            Sql("CREATE TEMP TABLE [" + name + "] (" + string.Join(", ", cols.Select(c => "[" + c.Name + "] " + c.Type.Storage + (c.Type.IsString || c.Type.Name == "uniqueidentifier" ? " COLLATE NOCASE" : ""))) + ")");
             Db.Tables[name] = cols;
         }
 
@@ -712,28 +667,10 @@ namespace SqlServerStandIn
         void Ddl(List<Tok> t, Frame f)
         {
             int i = 1;
-            bool alter = t[0].Is("ALTER");
-            if (t[0].Is("TRUNCATE")) { RunSql(Lexer.Lex("DELETE FROM").Concat(t.Skip(2)).ToList(), f); return; }
-            if (t[0].Is("DROP"))
-            {
-                string kind = t[1].Upper;
-                int k = 2;
-                if (t[k].Is("IF")) k += 2;
-                string name = NameAt(t, ref k);
-                if (kind == "PROCEDURE" || kind == "PROC") Db.Procs.Remove(name);
-                else if (kind == "TYPE") Db.TableTypes.Remove(name);
-                else
-                {
-                    Sql("DROP " + kind + " IF EXISTS [" + name + "]");
-                    Db.Tables.Remove(name);
-                }
-                return;
-            }
             bool unique = false;
-            while (t[i].Is("UNIQUE") || t[i].Is("CLUSTERED") || t[i].Is("NONCLUSTERED") || t[i].Is("OR"))
+            while (t[i].Is("UNIQUE") || t[i].Is("CLUSTERED") || t[i].Is("NONCLUSTERED"))
             {
                 if (t[i].Is("UNIQUE")) unique = true;
-                if (t[i].Is("OR")) i++;
                 i++;
             }
             string what = t[i].Upper;
@@ -743,20 +680,6 @@ namespace SqlServerStandIn
                 case "TABLE":
                     {
                         string name = NameAt(t, ref i);
-                        if (alter)
-                        {
-                            // ALTER TABLE: constraints are not enforced here; added columns are.
-                            if (t[i].Is("ADD") && !t[i + 1].Is("CONSTRAINT") && !t[i + 1].Is("PRIMARY") && !t[i + 1].Is("FOREIGN"))
-                            {
-                                var cols = ParseColumns(t.GetRange(i + 1, t.Count - i - 1));
-                                foreach (var c in cols)
-                                {
-                                    Sql("ALTER TABLE [" + name + "] ADD COLUMN " + ColumnSql(c, false));
-                                    Db.Tables[name].Add(c);
-                                }
-                            }
-                            return;
-                        }
                         var group = GroupAt(t, i);
                         var columns = ParseColumns(group, out List<string> keys, out List<string> uniques);
                         foreach (var c in columns) if (keys.Contains(c.Name, StringComparer.OrdinalIgnoreCase)) c.Key = true;
@@ -784,7 +707,6 @@ namespace SqlServerStandIn
                         if (t[i].IsOp("(")) { var g = GroupAt(t, i); cols = "(" + string.Join(" ", g.Select(x => x.Sql())) + ")"; i += g.Count + 2; }
                         while (!t[i].Is("AS")) i++;
                         var body = t.GetRange(i + 1, t.Count - i - 1);
-                        if (alter) Sql("DROP VIEW IF EXISTS [" + name + "]");
                         Sql("CREATE VIEW [" + name + "] " + cols + " AS " + Translator.ToSqlite(body, null));
                         return;
                     }
@@ -850,7 +772,7 @@ namespace SqlServerStandIn
         static string ColumnSql(Column c, bool rowid)
         {
             if (rowid && c.Key) return "[" + c.Name + "] INTEGER PRIMARY KEY AUTOINCREMENT";
-            string sql = "[" + c.Name + "] " + c.Type + (c.Type.IsString || c.Type.Name == "uniqueidentifier" ? " COLLATE NOCASE" : "");
+            string sql = "[" + c.Name + "] " + c.Type.Storage + (c.Type.IsString || c.Type.Name == "uniqueidentifier" ? " COLLATE NOCASE" : "");
             if (!c.Nullable) sql += " NOT NULL";
             if (c.Default != null) sql += " DEFAULT (" + Translator.ToSqlite(c.Default, null) + ")";
             return sql;
@@ -947,12 +869,6 @@ namespace SqlServerStandIn
             }
         }
 
-        public static object Add(object a, object b)
-        {
-            if (a is string || b is string) return Convert.ToString(a, CultureInfo.InvariantCulture) + Convert.ToString(b, CultureInfo.InvariantCulture);
-            return Convert.ToDecimal(a) + Convert.ToDecimal(b);
-        }
-
         public static SqlType Infer(IEnumerable<object> values)
         {
             SqlType type = null;
@@ -1039,12 +955,6 @@ namespace SqlServerStandIn
 
         [SqliteFunction(Name = "GETDATE", Arguments = 0, FuncType = FunctionType.Scalar)]
         public class GetDate : SqliteFunction { public override object Invoke(object[] a) => Values.ToSqlite(DateTime.Now); }
-
-        [SqliteFunction(Name = "GETUTCDATE", Arguments = 0, FuncType = FunctionType.Scalar)]
-        public class GetUtcDate : SqliteFunction { public override object Invoke(object[] a) => Values.ToSqlite(DateTime.UtcNow); }
-
-        [SqliteFunction(Name = "NEWID", Arguments = 0, FuncType = FunctionType.Scalar)]
-        public class NewId : SqliteFunction { public override object Invoke(object[] a) => Values.ToSqlite(Guid.NewGuid()); }
 
         [SqliteFunction(Name = "LEN", Arguments = 1, FuncType = FunctionType.Scalar)]
         public class Len : SqliteFunction

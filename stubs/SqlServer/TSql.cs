@@ -127,7 +127,7 @@ namespace SqlServerStandIn
                     continue;
                 }
                 string two = i + 1 < n ? s.Substring(i, 2) : null;
-                if (two == "<=" || two == ">=" || two == "<>" || two == "!=" || two == "||" || two == "+=" || two == "-=")
+                if (two == "<=" || two == ">=" || two == "<>" || two == "!=" || two == "||")
                 {
                     list.Add(new Tok(TokKind.Op, two));
                     i += 2;
@@ -180,6 +180,9 @@ namespace SqlServerStandIn
         public bool IsBinary => Name.Contains("binary") || Name == "image" || Name == "timestamp" || Name == "rowversion";
         public bool IsDate => Name.Contains("date") || Name == "time";
 
+        /// <summary>The type SQLite stores it as: decimals as REAL, so that whole values keep their fraction in arithmetic.</summary>
+        public string Storage => Name == "decimal" || Name == "numeric" ? "REAL" : ToString();
+
         /// <summary>Reads a type at tokens[i], moving i past it.</summary>
         public static SqlType Parse(List<Tok> t, ref int i)
         {
@@ -223,29 +226,26 @@ namespace SqlServerStandIn
 
     public abstract class Stmt { }
     public class BlockStmt : Stmt { public List<Stmt> Body = new List<Stmt>(); }
-    public class IfStmt : Stmt { public List<Tok> Cond; public Stmt Then, Else; public bool Loop; }
+    public class IfStmt : Stmt { public List<Tok> Cond; public Stmt Then, Else; }
     public class DeclareStmt : Stmt { public string Name; public SqlType Type; public List<Tok> Init; public List<Tok> TableDef; }
-    public class SetVarStmt : Stmt { public string Name; public string Op; public List<Tok> Expr; }
+    public class SetVarStmt : Stmt { public string Name; public List<Tok> Expr; }
     public class SetOptionStmt : Stmt { public string Option; public string Value; }
     public class ReturnStmt : Stmt { public List<Tok> Expr; }
     public class ExecStmt : Stmt { public string ReturnVar; public string Proc; public List<ExecArg> Args = new List<ExecArg>(); }
     public class ExecArg { public string Name; public List<Tok> Expr; public bool Output; }
     public class SelectAssignStmt : Stmt { public List<KeyValuePair<string, List<Tok>>> Items; public List<Tok> Rest; }
     public class TranStmt : Stmt { public string Kind; }
-    public class RaiseStmt : Stmt { public List<Tok> Args; }
     public class SqlStmt : Stmt { public List<Tok> Toks; }
     public class NoOpStmt : Stmt { }
     public class WaitStmt : Stmt { public List<Tok> Delay; }
-    public class FlowStmt : Stmt { public bool Break; }
 
     /// <summary>Parses a batch of tokens into statements.</summary>
     public class Parser
     {
         static readonly HashSet<string> Starters = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
-            "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "WHILE", "BEGIN", "END", "RETURN", "EXEC",
-            "EXECUTE", "PRINT", "RAISERROR", "THROW", "WITH", "CREATE", "ALTER", "DROP", "TRUNCATE", "COMMIT", "ROLLBACK",
-            "BREAK", "CONTINUE", "MERGE", "GRANT", "USE", "WAITFOR"
+            "SELECT", "INSERT", "UPDATE", "DELETE", "DECLARE", "SET", "IF", "ELSE", "BEGIN", "END", "RETURN", "EXEC",
+            "EXECUTE", "WITH", "CREATE", "COMMIT", "ROLLBACK", "WAITFOR"
         };
 
         readonly List<Tok> t;
@@ -278,9 +278,8 @@ namespace SqlServerStandIn
             {
                 Tok b = Peek(1);
                 if (b != null && (b.Is("TRAN") || b.Is("TRANSACTION"))) { i += 2; SkipName(); return new TranStmt { Kind = "BEGIN" }; }
-                if (b != null && b.Is("TRY")) { i += 2; return ParseBlock("TRY"); }
                 i++;
-                return ParseBlock(null);
+                return ParseBlock();
             }
             if (a.Is("COMMIT") || a.Is("ROLLBACK"))
             {
@@ -288,26 +287,23 @@ namespace SqlServerStandIn
                 if (Peek() != null && (Peek().Is("TRAN") || Peek().Is("TRANSACTION") || Peek().Is("WORK"))) { i++; SkipName(); }
                 return new TranStmt { Kind = a.Upper };
             }
-            if (a.Is("IF") || a.Is("WHILE"))
+            if (a.Is("IF"))
             {
                 i++;
-                var st = new IfStmt { Loop = a.Is("WHILE"), Cond = Until(true) };
+                var st = new IfStmt { Cond = Until(true) };
                 st.Then = ParseStatement();
                 while (Peek() != null && Peek().IsOp(";")) i++;
-                if (!st.Loop && Peek() != null && Peek().Is("ELSE")) { i++; st.Else = ParseStatement(); }
+                if (Peek() != null && Peek().Is("ELSE")) { i++; st.Else = ParseStatement(); }
                 return st;
             }
-            if (a.Is("BREAK") || a.Is("CONTINUE")) { i++; return new FlowStmt { Break = a.Is("BREAK") }; }
             if (a.Is("DECLARE")) return ParseDeclare();
             if (a.Is("SET"))
             {
                 Tok b = Peek(1);
                 if (b != null && b.Kind == TokKind.Var)
                 {
-                    i += 2;
-                    string op = t[i].Text;
-                    i++;
-                    return new SetVarStmt { Name = b.Text, Op = op, Expr = Until(false) };
+                    i += 3;
+                    return new SetVarStmt { Name = b.Text, Expr = Until(false) };
                 }
                 i++;
                 var words = Until(false);
@@ -315,16 +311,8 @@ namespace SqlServerStandIn
             }
             if (a.Is("RETURN")) { i++; return new ReturnStmt { Expr = Until(false) }; }
             if (a.Is("EXEC") || a.Is("EXECUTE")) return ParseExec();
-            if (a.Is("RAISERROR") || a.Is("THROW") || a.Is("PRINT"))
-            {
-                i++;
-                var args = Until(false);
-                if (a.Is("PRINT")) return new NoOpStmt();
-                return new RaiseStmt { Args = args };
-            }
             if (a.Is("WAITFOR")) { i += 2; return new WaitStmt { Delay = Until(false) }; }
-            if (a.Is("USE") || a.Is("GRANT")) { i++; Until(false); return new NoOpStmt(); }
-            if (a.Is("CREATE") || a.Is("ALTER"))
+            if (a.Is("CREATE"))
             {
                 Tok b = Peek(1);
                 if (b != null && (b.Is("PROCEDURE") || b.Is("PROC") || b.Is("VIEW") || b.Is("FUNCTION") || b.Is("TRIGGER")))
@@ -347,7 +335,7 @@ namespace SqlServerStandIn
             if (Peek() != null && (Peek().IsName || Peek().Kind == TokKind.Var) && !Starters.Contains(Peek().Text)) i++;
         }
 
-        BlockStmt ParseBlock(string kind)
+        BlockStmt ParseBlock()
         {
             var block = new BlockStmt();
             while (true)
@@ -357,13 +345,6 @@ namespace SqlServerStandIn
                 if (t[i].Is("END"))
                 {
                     i++;
-                    if (kind == "TRY" && Peek() != null && Peek().Is("TRY"))
-                    {
-                        // BEGIN CATCH ... END CATCH follows; errors propagate, so the catch block is skipped.
-                        i++;
-                        if (Peek() != null && Peek().Is("BEGIN") && Peek(1) != null && Peek(1).Is("CATCH")) { i += 2; ParseBlock("CATCH"); }
-                    }
-                    else if (kind == "CATCH" && Peek() != null && Peek().Is("CATCH")) i++;
                     return block;
                 }
                 block.Body.Add(ParseStatement());
@@ -513,7 +494,6 @@ namespace SqlServerStandIn
                         case "INSERT":
                         case "UPDATE":
                         case "DELETE":
-                        case "MERGE":
                             cont = head == "WITH" && !withMain;
                             withMain = true;
                             if (cont) head = k.Upper;
@@ -521,9 +501,6 @@ namespace SqlServerStandIn
                         case "SET":
                             cont = head == "UPDATE" && !updateSet;
                             updateSet = true;
-                            break;
-                        case "WITH":
-                            cont = i + 1 < t.Count && (t[i + 1].IsOp("(") || t[i + 1].Is("TIES"));
                             break;
                         case "EXEC":
                         case "EXECUTE":
@@ -544,8 +521,23 @@ namespace SqlServerStandIn
     {
         public static string ToSqlite(List<Tok> toks, Func<string, string> tableVar)
         {
-            var t = Rewrite(toks, tableVar);
-            return string.Join(" ", t.Select(x => x.Sql()));
+            return Text(Rewrite(toks, tableVar));
+        }
+
+        /// <summary>The SQLite text of rewritten tokens; CAST(x AS decimal(p,s)) casts to the decimals' storage.</summary>
+        public static string Text(List<Tok> t)
+        {
+            var parts = new List<string>();
+            for (int i = 0; i < t.Count; i++)
+            {
+                if (i > 0 && t[i - 1].Is("AS") && (t[i].Is("decimal") || t[i].Is("numeric")))
+                {
+                    parts.Add(SqlType.Parse(t, ref i).Storage);
+                    i--;
+                }
+                else parts.Add(t[i].Sql());
+            }
+            return string.Join(" ", parts);
         }
 
         public static List<Tok> Rewrite(List<Tok> input, Func<string, string> tableVar)
@@ -595,20 +587,14 @@ namespace SqlServerStandIn
                                 do { if (t[j].IsOp("(")) d++; if (t[j].IsOp(")")) d--; limit.Add(t[j]); j++; } while (d > 0);
                             }
                             else limit.Add(t[j++]);
-                            bool percent = j < t.Count && t[j].Is("PERCENT");
-                            if (j < t.Count && t[j].Is("WITH") && j + 1 < t.Count && t[j + 1].Is("TIES")) j += 2;
                             t.RemoveRange(i, j - i);
                             int end = EndOfQuery(t, i);
-                            if (!percent)
-                            {
-                                t.Insert(end, new Tok(TokKind.Word, "LIMIT"));
-                                t.InsertRange(end + 1, limit);
-                            }
+                            t.Insert(end, new Tok(TokKind.Word, "LIMIT"));
+                            t.InsertRange(end + 1, limit);
                             i--;
                         }
                         break;
                     case "CONVERT":
-                    case "TRY_CONVERT":
                         if (call)
                         {
                             // CONVERT(type, expr[, style]) -> CAST(expr AS type)
@@ -637,24 +623,8 @@ namespace SqlServerStandIn
                     case "ISNULL":
                         if (call) t[i] = new Tok(TokKind.Word, "IFNULL");
                         break;
-                    case "COUNT_BIG":
-                        if (call) t[i] = new Tok(TokKind.Word, "COUNT");
-                        break;
                     case "SCOPE_IDENTITY":
                         if (call) t[i] = new Tok(TokKind.Word, "last_insert_rowid");
-                        break;
-                    case "WITH":
-                        // table hints: WITH (NOLOCK)
-                        if (i + 2 < t.Count && t[i + 1].IsOp("(") && (t[i + 2].Is("NOLOCK") || t[i + 2].Is("ROWLOCK") || t[i + 2].Is("UPDLOCK") || t[i + 2].Is("READPAST") || t[i + 2].Is("HOLDLOCK")))
-                        {
-                            int j = i;
-                            while (!t[j].IsOp(")")) j++;
-                            t.RemoveRange(i, j - i + 1);
-                            i--;
-                        }
-                        break;
-                    case "NOLOCK":
-                        if (i > 0 && t[i - 1].IsOp("(") && i + 1 < t.Count && t[i + 1].IsOp(")")) { t.RemoveRange(i - 1, 3); i -= 2; }
                         break;
                 }
             }
@@ -665,7 +635,6 @@ namespace SqlServerStandIn
                 {
                     string up = t[i].Text.ToUpperInvariant();
                     if (up == "@@IDENTITY") t[i] = new Tok(TokKind.Word, "last_insert_rowid()");
-                    else if (up == "@@ERROR") t[i] = new Tok(TokKind.Number, "0");
                 }
             }
             return t;
@@ -704,7 +673,7 @@ namespace SqlServerStandIn
             while (i < t.Count)
             {
                 int start = i, depth = 0;
-                while (i < t.Count && !(depth == 0 && (t[i].IsOp(",") || t[i].Is("FROM") || t[i].Is("INTO") || t[i].Is("WHERE") || t[i].Is("UNION") || t[i].Is("ORDER") || t[i].Is("LIMIT") || t[i].IsOp(";"))))
+                while (i < t.Count && !(depth == 0 && (t[i].IsOp(",") || t[i].Is("FROM") || t[i].Is("WHERE") || t[i].Is("UNION") || t[i].Is("ORDER") || t[i].Is("LIMIT") || t[i].IsOp(";"))))
                 {
                     if (t[i].IsOp("(")) depth++;
                     if (t[i].IsOp(")")) depth--;
@@ -742,8 +711,7 @@ namespace SqlServerStandIn
                         if (k < e.Count && e[k].Is("AS")) { int p = k + 1; type = SqlType.Parse(e, ref p); }
                     }
                     else if (e.Count > 1 && e[0].Is("COUNT")) type = SqlType.Int;
-                    else if (e.Count == 3 && (e[0].Is("GETDATE") || e[0].Is("GETUTCDATE"))) type = SqlType.DateTime;
-                    else if (e.Count == 3 && e[0].Is("NEWID")) type = new SqlType("uniqueidentifier");
+                    else if (e.Count == 3 && e[0].Is("GETDATE")) type = SqlType.DateTime;
                     else if (e.Count == 1 && e[0].Kind == TokKind.Var && varType != null) type = varType(e[0].Text);
                     else if (e.Count >= 4 && (e[0].Is("SUM") || e[0].Is("MIN") || e[0].Is("MAX") || e[0].Is("AVG")) && e[1].IsOp("(") && e[e.Count - 2].IsName && e[e.Count - 1].IsOp(")"))
                         map["agg#" + itemNo] = new SqlType(e[e.Count - 2].Text);
