@@ -46,6 +46,7 @@ namespace Tests
             Assert.Equal("Invalid IMEI number", result.InsertedRows[2].Error);
             Assert.Equal(new[] { 2, 1 }, new[] { result.SucceededInserts, result.FaildInserts });
             Assert.Equal("S3", CoreWorld.Scalar("SELECT UnitSerial FROM Units WHERE IMEI = @p0", b));
+            Assert.Equal("Precondition failed: IMEIs array must contain at least one unit", Fault(s => s.NewUnitsEnrollment(new List<IMEISerial>())).Detail.Message);
         }
 
         [Fact]

@@ -36,9 +36,13 @@ namespace Tests
         {
             var unit = UnitWithTasks();
             CoreWorld.Exec("UPDATE UplinkTasks SET Status = 2 WHERE TaskId = @p0", unit.Item2[1]);
-            var service = new TaskRequests();
-            Assert.Equal(unit.Item2.OrderBy(t => t), service.GetTasks(unit.Item1, TaskFilter.All).Tasks.Select(t => t.TaskId).OrderBy(t => t));
-            Assert.Equal(new[] { unit.Item2[0] }, service.GetTasks(unit.Item1, TaskFilter.Active).Tasks.Select(t => t.TaskId));
+            var service = CoreWorld.Client<ITasks>("TaskRequests");
+            var all = service.GetTasks(unit.Item1, TaskFilter.All);
+            Assert.Equal(unit.Item2.OrderBy(t => t), all.Tasks.Select(t => t.TaskId).OrderBy(t => t));
+            Assert.All(all.Tasks, t => Assert.Equal(TaskType.UnitCommand, t.TaskType));
+            var unitActive = service.GetTasks(unit.Item1, TaskFilter.Active);
+            Assert.Equal(new[] { unit.Item2[0] }, unitActive.Tasks.Select(t => t.TaskId));
+            Assert.NotEqual(all.RequestId, unitActive.RequestId);
             var active = service.GetTasks(TaskFilter.Active).Tasks.Select(t => t.TaskId).ToList();
             Assert.Contains(unit.Item2[0], active);
             Assert.DoesNotContain(unit.Item2[1], active);

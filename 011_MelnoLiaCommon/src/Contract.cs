@@ -5,10 +5,11 @@ namespace MelnoLia
 {
     /// <summary>
     /// Stands in front of System.Diagnostics.Contracts.Contract for the MelnoLia code, whose
-    /// generic Requires needs the Code Contracts binary rewriter (not run by this build) and
-    /// otherwise fails even when its condition holds. Requires&lt;TException&gt; throws the named
-    /// exception with the message when the condition is false; the other members stay compiled
-    /// away as without CONTRACTS_FULL.
+    /// preconditions ran under the Code Contracts binary rewriter with runtime checking (not run by
+    /// this build; without it the generic Requires fails even when its condition holds).
+    /// Requires&lt;TException&gt; throws the named exception with the message when the condition is
+    /// false, and the plain Requires a ContractException, as the rewriter's checks do; Ensures stays
+    /// compiled away as without CONTRACTS_FULL.
     /// </summary>
     public static class Contract
     {
@@ -27,14 +28,17 @@ namespace MelnoLia
             }
         }
 
-        [Conditional("CONTRACTS_FULL")]
         public static void Requires(bool condition)
         {
+            Requires(condition, null);
         }
 
-        [Conditional("CONTRACTS_FULL")]
         public static void Requires(bool condition, string userMessage)
         {
+            if (!condition)
+            {
+                throw new ContractException(userMessage == null ? "Precondition failed." : "Precondition failed: " + userMessage);
+            }
         }
 
         [Conditional("CONTRACTS_FULL")]
@@ -50,6 +54,14 @@ namespace MelnoLia
         public static T Result<T>()
         {
             return default(T);
+        }
+
+        /// <summary>A precondition that does not hold.</summary>
+        public sealed class ContractException : Exception
+        {
+            public ContractException(string message) : base(message)
+            {
+            }
         }
     }
 }

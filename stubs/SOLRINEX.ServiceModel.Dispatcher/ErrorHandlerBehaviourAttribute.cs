@@ -68,7 +68,10 @@ namespace SOLRINEX.ServiceModel.Dispatcher
         }
     }
 
-    /// <summary>A ServiceHost that applies the service class's ErrorHandlerBehaviour attribute.</summary>
+    /// <summary>
+    /// A ServiceHost that applies the service class's ErrorHandlerBehaviour attribute and gives each call its own
+    /// service instance (as .NET does over a sessionless binding; Mono keeps one unless told).
+    /// </summary>
     public class SolrinexServiceHost : ServiceHost
     {
         public SolrinexServiceHost(Type serviceType, params Uri[] baseAddresses) : base(serviceType, baseAddresses)
@@ -77,6 +80,12 @@ namespace SOLRINEX.ServiceModel.Dispatcher
 
         protected override void OnOpening()
         {
+            var service = Description.Behaviors.Find<ServiceBehaviorAttribute>();
+            if (service == null)
+            {
+                Description.Behaviors.Add(service = new ServiceBehaviorAttribute());
+            }
+            service.InstanceContextMode = InstanceContextMode.PerCall;
             foreach (ErrorHandlerBehaviourAttribute behaviour in Description.ServiceType.GetCustomAttributes(typeof(ErrorHandlerBehaviourAttribute), true))
             {
                 if (!Description.Behaviors.Contains(typeof(ErrorHandlerBehaviourAttribute)))

@@ -52,7 +52,7 @@ namespace SOLRINEX.Framework.Protocol.App.Interface.Messages.Unit.Tasks
         UserCanceled = Cancelled
     }
 
-    /// <summary>Uplink task type; the codes stored in UplinkTasks.TaskType (eDNMCommand codes for profiles).</summary>
+    /// <summary>Uplink task type; the codes stored in UplinkTasks.TaskType (eDNMCommand codes for profiles and unit commands).</summary>
     public enum TaskType : short
     {
         ProfileUpload = 4,
@@ -60,7 +60,8 @@ namespace SOLRINEX.Framework.Protocol.App.Interface.Messages.Unit.Tasks
         WriteParam = 11,
         V5SoftwareUpgrade = 20,
         V6SoftwareUpgrade = 21,
-        VspUpload = 73
+        VspUpload = 73,
+        UnitCommand = 88
     }
 }
 
