@@ -38,24 +38,24 @@ namespace SOLRINEX.DMC.Controllers.Extensions
       }
 
       /// <summary>
-      /// Adds grouping members as sort keys first, in reverse order, and then the column sort
-      /// descriptors in the order given.
+      /// Orders by the grouping members first, then by the column sort descriptors in the order
+      /// given. Each OrderBy becomes the primary key, so the keys are added from the last to the first.
       /// </summary>
       public static IQueryable<dDevice> ApplySorting(this IQueryable<dDevice> data, IList<GroupDescriptor> groupDescriptors, IList<SortDescriptor> sortDescriptors)
       {
+         if (sortDescriptors.Any())
+         {
+            foreach (var sortDescriptor in sortDescriptors.Reverse())
+            {
+               data = AddSortExpression(data, sortDescriptor.SortDirection, sortDescriptor.Member);
+            }
+         }
+
          if (groupDescriptors.Any())
          {
             foreach (var groupDescriptor in groupDescriptors.Reverse())
             {
                data = AddSortExpression(data, groupDescriptor.SortDirection, groupDescriptor.Member);
-            }
-         }
-
-         if (sortDescriptors.Any())
-         {
-            foreach (var sortDescriptor in sortDescriptors)
-            {
-               data = AddSortExpression(data, sortDescriptor.SortDirection, sortDescriptor.Member);
             }
          }
 
