@@ -3,6 +3,7 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
 using Xunit;
 
@@ -58,8 +59,11 @@ namespace Tests
             Assert.Equal("North" + world.Tag, activities["Text"]);
         }
 
+        static string[] Rows(string grid) =>
+            Regex.Matches(grid, "<tr><td>(\\d+)</td>").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+
         [Fact]
-        public void ActivitiesGrid_FiltersSortsAndPagesTheDevices_AndIndexShowsTheTotal()
+        public void ActivitiesGrid_FiltersSortsGroupsAndPagesTheDevices_ThroughTheForm_AndIndexShowsTheTotal()
         {
             int prefix = 3000000 + CoreWorld.NewPrefix() % 10000;
             CoreWorld.AddUnit(prefix * 10 + 1, 500, 5300);
@@ -68,14 +72,16 @@ namespace Tests
             CoreWorld.AddUnit(prefix * 10 + 4, 500, null);
 
             string grid = Get("Activities/_ParametersGrid?page=1&size=2&orderBy=SoftwareVersion-desc&filter=ID~startswith~'" + prefix + "'~and~SoftwareVersion~gt~5300");
-            Assert.Equal(new[] { (prefix * 10 + 2).ToString(), (prefix * 10 + 3).ToString() },
-                System.Text.RegularExpressions.Regex.Matches(grid, "<tr><td>(\\d+)</td>").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value));
-            string page2 = Get("Activities/_ParametersGrid?page=2&size=2&groupBy=SoftwareVersion-asc&filter=ID~startswith~'" + prefix + "'");
-            Assert.Contains("<td>" + (prefix * 10 + 2) + "</td>", page2);
-            Assert.DoesNotContain("<td>" + (prefix * 10 + 1) + "</td>", page2);
+            Assert.Equal(new[] { (prefix * 10 + 2).ToString(), (prefix * 10 + 3).ToString() }, Rows(grid));
 
             long total = Convert.ToInt64(CoreWorld.Scalar("SELECT COUNT(*) FROM vDevices WHERE ID LIKE '300%' AND SoftwareVersion IS NOT NULL"));
-            Assert.Contains("<span id=\"total\">" + total + "</span>", Get("Activities"));
+            string index = Get("Activities");
+            Assert.Contains("<span id=\"total\">" + total + "</span>", index);
+            // Page 2 as the page's own form asks for it: grouped by software version, sorted by ID within a group.
+            var form = Regex.Match(index, "<form id=\"grid\" action=\"/([^\"]+)\">(.*?)</form>", RegexOptions.Singleline);
+            foreach (var field in new[] { "name=\"page\"", "name=\"size\"", "name=\"orderBy\"", "<option value=\"ID-desc\">", "name=\"groupBy\"", "<option value=\"SoftwareVersion-asc\">", "name=\"filter\"" })
+                Assert.Contains(field, form.Groups[2].Value);
+            Assert.Equal(new[] { (prefix * 10 + 2).ToString() }, Rows(Get(form.Groups[1].Value + "?page=2&size=2&orderBy=ID-desc&groupBy=SoftwareVersion-asc&filter=ID~startswith~'" + prefix + "'")));
             Assert.DoesNotContain("<td>", Get("Activities/AjaxLoading"));
         }
 
