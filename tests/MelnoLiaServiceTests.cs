@@ -62,7 +62,7 @@ namespace Tests
             var validator = new CustomX509CertificateValidator("CN=consumer");
             Assert.Throws<ArgumentNullException>(() => validator.Validate(null));
             var selfSigned = new X509Certificate2(Convert.FromBase64String(SelfSignedCertificate));
-            Assert.ThrowsAny<Exception>(() => validator.Validate(selfSigned));
+            Assert.Throws<ArgumentException>(() => validator.Validate(selfSigned));
         }
 
         // A self-signed certificate (CN=consumer) that no trust store holds.

@@ -32,6 +32,10 @@ namespace Tests
         static FaultException<ServiceFault> Fault(Action<IPackage> call) =>
             Assert.Throws<FaultException<ServiceFault>>(() => call(CoreWorld.Client<IPackage>("PackageRequests")));
 
+        /// <summary>Asserts that the call throws the exception class named (most of the Dal's and BLL's are internal).</summary>
+        static void Throws(string exceptionClass, Action call) =>
+            Assert.Equal(exceptionClass, Assert.ThrowsAny<Exception>(call).GetType().Name);
+
         [Fact]
         public void AddNewPackage_V6_WritesTheFolderModulesAndFileList_ThenStoresThePackage()
         {
@@ -61,7 +65,7 @@ namespace Tests
             Assert.StartsWith("package version must be positive", Fault(s => s.AddNewPackage(0, "x", 1, new[] { 600 }, null, new[] { Module("a") })).Detail.Message);
 
             int version = NewVersion();
-            Fault(s => s.AddNewPackage(version, "x", 1, new[] { 700 }, null, new[] { Module("a") }));
+            Assert.Equal(ServiceFaultType.NoSuchVersion, Fault(s => s.AddNewPackage(version, "x", 1, new[] { 700 }, null, new[] { Module("a") })).Detail.FaultType);
             Assert.False(Directory.Exists(Path.Combine(Environment.GetEnvironmentVariable("MELNOLIA_PACKAGES"), version.ToString("0000"))));
         }
 
@@ -73,11 +77,11 @@ namespace Tests
             service.UpdatePackageMetadata(version, "beta now", 2, new[] { 500 }, false);
             Assert.Equal("beta now", service.GetPackageList(true).Single(p => p.Version == version).Description);
 
-            Assert.ThrowsAny<Exception>(() => service.UpdatePackageMetadata(version, "lower", 1, new[] { 500 }, false));
-            Assert.ThrowsAny<Exception>(() => service.UpdatePackageMetadata(version, "v6 too", 2, new[] { 500, 600 }, false));
-            Assert.ThrowsAny<Exception>(() => service.UpdatePackageMetadata(version, "x", 2, new[] { 777 }, false));
-            Assert.ThrowsAny<Exception>(() => service.UpdatePackageMetadata(version, "x", 9, new[] { 500 }, false));
-            Assert.ThrowsAny<Exception>(() => service.UpdatePackageMetadata(NewVersion(), "x", 2, new[] { 500 }, false));
+            Throws("CannotLowerAvailabilityTypeException", () => service.UpdatePackageMetadata(version, "lower", 1, new[] { 500 }, false));
+            Throws("V5PackageMustBeOnlyV5Exception", () => service.UpdatePackageMetadata(version, "v6 too", 2, new[] { 500, 600 }, false));
+            Throws("NonexistentDeviceVersionIDException", () => service.UpdatePackageMetadata(version, "x", 2, new[] { 777 }, false));
+            Throws("NonexistentAvailabilityTypeIDException", () => service.UpdatePackageMetadata(version, "x", 9, new[] { 500 }, false));
+            Throws("NonexistentPackageVersionException", () => service.UpdatePackageMetadata(NewVersion(), "x", 2, new[] { 500 }, false));
             Assert.Equal("beta now", service.GetPackageList(true).Single(p => p.Version == version).Description);
         }
 
@@ -92,8 +96,8 @@ namespace Tests
             Assert.Equal(version, client.GetLatestGAPackage(500).Version);
             Assert.Null(client.GetLatestGAPackage(600));
 
-            Assert.ThrowsAny<Exception>(() => service.UpdatePackageMetadata(version, "ga", 3, new[] { 500 }, true));
-            Assert.ThrowsAny<Exception>(() => service.SetLatestGAPackage(600, version));
+            Throws("CannotRetireLatestGAPackageException", () => service.UpdatePackageMetadata(version, "ga", 3, new[] { 500 }, true));
+            Assert.Throws<ArgumentException>(() => service.SetLatestGAPackage(600, version));
         }
 
         [Fact]
@@ -150,12 +154,12 @@ namespace Tests
             int prefix = CoreWorld.NewPrefix();
             int v5 = CoreWorld.AddUnit(prefix * 10 + 1, 500, 5400), v6 = CoreWorld.AddUnit(prefix * 10 + 2, 600, null), bare = CoreWorld.AddUnit(prefix * 10 + 3, 500, null);
             var service = new PackageRequests();
-            Assert.ThrowsAny<Exception>(() => service.OTAUpgradeDeviceSoftware(version, new[] { v5, v6 }));
+            Throws("CannotPerformOperationOnSeveralDeviceVersionsException", () => service.OTAUpgradeDeviceSoftware(version, new[] { v5, v6 }));
             Assert.Contains(bare.ToString(), Fault(s => s.OTAUpgradeDeviceSoftware(version, new[] { v5, bare })).Detail.Message);
             int hex = CoreWorld.AddUnit(prefix * 10 + 4, 500, 5000);
-            Assert.ThrowsAny<Exception>(() => service.OTAUpgradeDeviceSoftware(version, new[] { hex }));
+            Throws("DeviceSoftwareVersionNotSupportedByPackageException", () => service.OTAUpgradeDeviceSoftware(version, new[] { hex }));
             service.UpdatePackageMetadata(version, "retired", 1, new[] { 500 }, true);
-            Assert.ThrowsAny<Exception>(() => service.OTAUpgradeDeviceSoftware(version, new[] { v5 }));
+            Throws("CannotUpgradeRetiredPackageException", () => service.OTAUpgradeDeviceSoftware(version, new[] { v5 }));
         }
 
         [Fact]
@@ -163,7 +167,7 @@ namespace Tests
         {
             int version = V5Package(Module("fw.hex", "hex bytes"));
             Assert.Equal("hex bytes", System.Text.Encoding.ASCII.GetString(CoreWorld.Client<IPackage>("PackageRequests").GetV5Firmware(version, true)));
-            Fault(s => s.GetV5Firmware(version, false));
+            Assert.Equal("The requested module could is not present in the specified package.", Fault(s => s.GetV5Firmware(version, false)).Detail.Message);
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Tests
             Assert.StartsWith("Profile name can't be longer than 255", Fault(s => s.ProfileRegister(new string('n', 256), Xml, 1, 1, 1)).Detail.Message);
             Assert.StartsWith("Profile number must be between 1 and 999", Fault(s => s.ProfileRegister("n", Xml, 1, 1000, 1)).Detail.Message);
             Assert.StartsWith("Profile version must be between zero and 9", Fault(s => s.ProfileRegister("n", Xml, 1, 1, 10)).Detail.Message);
-            Fault(s => s.ProfileRegister("n", "<EventTree>", 1, 1, 1));
+            Assert.StartsWith("Invalid XML data", Fault(s => s.ProfileRegister("n", "<EventTree>", 1, 1, 1)).Detail.Message);
             Assert.Equal(0L, Convert.ToInt64(CoreWorld.Scalar("SELECT COUNT(*) FROM Profiles WHERE ProfileName = 'n'")));
         }
 
