@@ -7,6 +7,8 @@ export MONO_IOMAP=all
 export SQLSERVER_PORT=${SQLSERVER_PORT:-14331}
 
 dotnet build FleetTelematics.sln || exit 1
+# The tests' own configuration (read by the tests and by the code they call in-process) at this run's stand-in.
+sed -i "s/127.0.0.1,[0-9]*;/127.0.0.1,$SQLSERVER_PORT;/g" tests/bin/Debug/net48/Tests.dll.config
 
 run=$(mktemp -d)
 pids=()
