@@ -37,7 +37,9 @@ namespace MelnoLiaExample
                 new DeviceParameter { DeviceID = unitId, ParameterName = "GpsFilter" }
             });
             Console.WriteLine("CreateGetParamTasks: tasks " + string.Join(", ", tokens.Select(t => t.TaskID + " " + t.Parameter.ParameterName)));
-            var rows = new SqlCommand("SELECT TaskId, TaskType, Status, Data FROM UplinkTasks WHERE UnitId = " + unitId, db).ExecuteReader();
+            var select = new SqlCommand("SELECT TaskId, TaskType, Status, Data FROM UplinkTasks WHERE UnitId = @id", db);
+            select.Parameters.AddWithValue("@id", unitId);
+            var rows = select.ExecuteReader();
             while (rows.Read())
                 Console.WriteLine("  UplinkTasks row: task {0}, type {1}, status {2}, data '{3}'", rows[0], rows[1], rows[2], System.Text.Encoding.ASCII.GetString((byte[])rows[3]));
             rows.Close();
