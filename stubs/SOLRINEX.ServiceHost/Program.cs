@@ -1,7 +1,7 @@
-// Stand-in for the maker's SOLRINEX service host (the program that loads WCF services as they are deployed):
-// deployed beside a service assembly with the service's web.config as its own configuration
-// (SOLRINEX.ServiceHost.exe.config), it loads the assembly and opens a SolrinexServiceHost for each service class
-// the configuration gives endpoints. Runs until it is stopped.
+// Stand-in for IIS, which hosts the .svc services where they are deployed (no IIS runs here): deployed beside a
+// service assembly with the service's web.config as its own configuration (SOLRINEX.ServiceHost.exe.config), it
+// loads the assembly and opens a SolrinexServiceHost for each service class the configuration gives endpoints.
+// Runs until it is stopped.
 using System;
 using System.Linq;
 using System.Reflection;
