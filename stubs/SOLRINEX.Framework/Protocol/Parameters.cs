@@ -81,40 +81,22 @@ namespace SOLRINEX.Framework.Protocol.Unit.Catalogue
 
     public class UnitProtocolVersion
     {
-        public UnitProtocolVersion(int firmware, UnitParameterTable parameters)
+        public UnitProtocolVersion(UnitParameterTable parameters)
         {
-            Firmware = firmware;
             UnitParameters = parameters;
         }
 
-        public int Firmware { get; private set; }
         public UnitParameterTable UnitParameters { get; private set; }
     }
-}
 
-namespace SOLRINEX.Framework.Protocol.Unit.v4
-{
-    using SOLRINEX.Framework.Protocol.Unit.Catalogue;
-
-    public class MajorVersionFactory
+    /// <summary>The firmware versions of one protocol family, each with its parameters.</summary>
+    public abstract class MajorVersionFactoryBase
     {
-        public static readonly MajorVersionFactory Factory = new MajorVersionFactory();
+        private readonly Dictionary<int, UnitProtocolVersion> versions = new Dictionary<int, UnitProtocolVersion>();
 
-        private readonly Dictionary<int, UnitProtocolVersion> versions;
-
-        private MajorVersionFactory()
+        protected void Add(int fw, IEnumerable<IUnitParameter> parameters)
         {
-            var common = new IUnitParameter[]
-            {
-                new UnitParameter("ReportInterval", ParameterType.Short, 10, 3600, true),
-                new UnitParameter("SpeedLimit", ParameterType.Byte, 0, 250, true),
-                new UnitParameter("Odometer", ParameterType.Integer, 0, int.MaxValue, false)
-            };
-            versions = new Dictionary<int, UnitProtocolVersion>
-            {
-                { 4100, new UnitProtocolVersion(4100, new UnitParameterTable(common)) },
-                { 4200, new UnitProtocolVersion(4200, new UnitParameterTable(common.Concat(new[] { new UnitParameter("DriverKeyTimeout", ParameterType.Short, 0, 600, true) }))) }
-            };
+            versions.Add(fw, new UnitProtocolVersion(new UnitParameterTable(parameters)));
         }
 
         public IEnumerable<int> GetSupportedFWs()
@@ -129,15 +111,35 @@ namespace SOLRINEX.Framework.Protocol.Unit.v4
     }
 }
 
+namespace SOLRINEX.Framework.Protocol.Unit.v4
+{
+    using SOLRINEX.Framework.Protocol.Unit.Catalogue;
+
+    public class MajorVersionFactory : MajorVersionFactoryBase
+    {
+        public static readonly MajorVersionFactory Factory = new MajorVersionFactory();
+
+        private MajorVersionFactory()
+        {
+            var common = new IUnitParameter[]
+            {
+                new UnitParameter("ReportInterval", ParameterType.Short, 10, 3600, true),
+                new UnitParameter("SpeedLimit", ParameterType.Byte, 0, 250, true),
+                new UnitParameter("Odometer", ParameterType.Integer, 0, int.MaxValue, false)
+            };
+            Add(4100, common);
+            Add(4200, common.Concat(new[] { new UnitParameter("DriverKeyTimeout", ParameterType.Short, 0, 600, true) }));
+        }
+    }
+}
+
 namespace SOLRINEX.Framework.Protocol.Unit.v5
 {
     using SOLRINEX.Framework.Protocol.Unit.Catalogue;
 
-    public class MajorVersionFactory
+    public class MajorVersionFactory : MajorVersionFactoryBase
     {
         public static readonly MajorVersionFactory Factory = new MajorVersionFactory();
-
-        private readonly Dictionary<int, UnitProtocolVersion> versions;
 
         private MajorVersionFactory()
         {
@@ -149,22 +151,9 @@ namespace SOLRINEX.Framework.Protocol.Unit.v5
                 new UnitParameter("ApnName", ParameterType.String, 0, 32, true, ParameterSecurityLevel.Restricted)
             };
             var gps = new UnitParameter("GpsFilter", ParameterType.Byte, 0, 10, true);
-            versions = new Dictionary<int, UnitProtocolVersion>
-            {
-                { 5300, new UnitProtocolVersion(5300, new UnitParameterTable(common)) },
-                { 5348, new UnitProtocolVersion(5348, new UnitParameterTable(common.Concat(new[] { gps }))) },
-                { 5400, new UnitProtocolVersion(5400, new UnitParameterTable(common.Concat(new IUnitParameter[] { gps, new UnitParameter("SerialNumber", ParameterType.String, 0, 10, false) }))) }
-            };
-        }
-
-        public IEnumerable<int> GetSupportedFWs()
-        {
-            return versions.Keys;
-        }
-
-        public UnitProtocolVersion this[int fw]
-        {
-            get { return versions[fw]; }
+            Add(5300, common);
+            Add(5348, common.Concat(new[] { gps }));
+            Add(5400, common.Concat(new IUnitParameter[] { gps, new UnitParameter("SerialNumber", ParameterType.String, 0, 10, false) }));
         }
     }
 }
@@ -186,27 +175,18 @@ namespace SOLRINEX.Framework.Protocol.Factory
 {
     public enum MessageSerialazationType
     {
-        Binary,
-        Xml
+        Binary
     }
 
     public class MSMQWrapper
     {
-        /// <summary>Wraps a message into a queue message: the body in the chosen format, labelled with its type and send time.</summary>
+        /// <summary>Wraps a message into a queue message: the body binary-formatted, labelled with its type and send time.</summary>
         public Message Wrap(IBaseMessage message, MessageSerialazationType type, DateTime sendTime, MessageQueue responseQueue)
         {
-            IMessageFormatter formatter = type == MessageSerialazationType.Binary
-                ? (IMessageFormatter)new BinaryMessageFormatter()
-                : new XmlMessageFormatter(new[] { message.GetType() });
-            var m = new Message(message, formatter)
+            return new Message(message, new BinaryMessageFormatter())
             {
                 Label = message.GetType().Name + " " + sendTime.ToString("o", CultureInfo.InvariantCulture)
             };
-            if (responseQueue != null)
-            {
-                m.ResponseQueue = responseQueue;
-            }
-            return m;
         }
     }
 
