@@ -16,8 +16,7 @@ namespace MelnoLia.BLL.Properties {
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.SpecialSettingAttribute(global::System.Configuration.SpecialSetting.ConnectionString)]
-        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db01.example\\SQL2005;Initial Catalog=CoreDB;Persist Security Info=True;" +
-            "User ID=sa;Password=<password>")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db01.example\\SQL2005;Initial Catalog=CoreDB;Integrated Security=True")]
         public string CoreDBConnectionString {
             get {
                 return ((string)(this["CoreDBConnectionString"]));

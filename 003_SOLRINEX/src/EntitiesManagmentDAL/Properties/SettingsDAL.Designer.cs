@@ -15,8 +15,7 @@ namespace EntitiesManagmentDAL.Properties {
         
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db-server.example;Initial Catalog=Central_Dev2;Persist Security Info=True;Use" +
-            "r ID=sa;Password=<password>")]
+        [global::System.Configuration.DefaultSettingValueAttribute("Data Source=db-server.example;Initial Catalog=Central_Dev2;Integrated Security=True")]
         public string MainConnectionString {
             get {
                 return ((string)(this["MainConnectionString"]));
