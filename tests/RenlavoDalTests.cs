@@ -97,6 +97,7 @@ namespace Tests
                 CommandType.Text, new CommandParameter("@limit", 2m), cheapest);
             Assert.Equal(2, count);
             Assert.Equal("nut", cheapest.Value);
+            Assert.Equal(TimeSpan.FromMinutes(90), dal.ExecuteScalar("SELECT @at", CommandType.Text, new CommandParameter("@at", DbType.Time, 0, TimeSpan.FromMinutes(90))));
         }
 
         [Fact]

@@ -184,8 +184,8 @@ namespace RENLAVO.DAL
         #region Private Static Methods
         /// <summary>
         /// Maps the provider-neutral DbType to the SQL Server type. Unsigned types go to the signed
-        /// type of the same width, so large unsigned values can overflow. Date and Time both become
-        /// DateTime. Unmapped types fall back to Int.
+        /// type of the same width, so large unsigned values can overflow. Date becomes DateTime.
+        /// Unmapped types fall back to Int.
         /// </summary>
         private static SqlDbType DBTypeToSqlDbType(DbType dbType)
         {
@@ -201,8 +201,8 @@ namespace RENLAVO.DAL
                 case DbType.Currency: return SqlDbType.Money;
                 case DbType.Date:
                 case DbType.DateTime:
-                case DbType.Time:
                     return SqlDbType.DateTime;
+                case DbType.Time: return SqlDbType.Time;
                 case DbType.Decimal: return SqlDbType.Decimal;
                 case DbType.Double: return SqlDbType.Float;
                 case DbType.Guid: return SqlDbType.UniqueIdentifier;
@@ -556,28 +556,33 @@ namespace RENLAVO.DAL
                 switch (DriverType)
                 {
                     case ConnectionDriverType.OLEDB:
-                        // Unlike ExecuteNonQuery, the command is not disposed here.
-                        OleDbCommand oleDbCmd = GetOleDbCommand(commandText, commandType);
-                        AddCommandParameters(oleDbCmd, parameters);
-                        // Execute
-                        rlt = oleDbCmd.ExecuteScalar();
-                        // For SQL Server, output values are available as soon as ExecuteScalar
-                        // returns, because it reads and closes its reader internally.
-                        UpdateOutputCommandParameters(oleDbCmd, parameters);
+                        using (OleDbCommand oleDbCmd = GetOleDbCommand(commandText, commandType))
+                        {
+                            AddCommandParameters(oleDbCmd, parameters);
+                            // Execute
+                            rlt = oleDbCmd.ExecuteScalar();
+                            // For SQL Server, output values are available as soon as ExecuteScalar
+                            // returns, because it reads and closes its reader internally.
+                            UpdateOutputCommandParameters(oleDbCmd, parameters);
+                        }
                         break;
                     case ConnectionDriverType.ODBC:
-                        OdbcCommand odbcCmd = GetOdbcCommand(commandText, commandType);
-                        AddCommandParameters(odbcCmd, parameters);
-                        // Execute
-                        rlt = odbcCmd.ExecuteScalar();
-                        UpdateOutputCommandParameters(odbcCmd, parameters);
+                        using (OdbcCommand odbcCmd = GetOdbcCommand(commandText, commandType))
+                        {
+                            AddCommandParameters(odbcCmd, parameters);
+                            // Execute
+                            rlt = odbcCmd.ExecuteScalar();
+                            UpdateOutputCommandParameters(odbcCmd, parameters);
+                        }
                         break;
                     default:
-                        SqlCommand sqlCmd = GetSqlCommand(commandText, commandType);
-                        AddCommandParameters(sqlCmd, parameters);
-                        // Execute
-                        rlt = sqlCmd.ExecuteScalar();
-                        UpdateOutputCommandParameters(sqlCmd, parameters);
+                        using (SqlCommand sqlCmd = GetSqlCommand(commandText, commandType))
+                        {
+                            AddCommandParameters(sqlCmd, parameters);
+                            // Execute
+                            rlt = sqlCmd.ExecuteScalar();
+                            UpdateOutputCommandParameters(sqlCmd, parameters);
+                        }
                         break;
                 }
             }

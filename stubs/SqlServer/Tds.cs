@@ -102,6 +102,7 @@ namespace SqlServerStandIn
                 case "smallmoney": B(0x6E).B(4); return;
                 case "uniqueidentifier": B(0x24).B(16); return;
             }
+            if (t.Name == "time") { B(0x29).B(7); return; }
             if (t.IsDate && t.Name != "time") { B(0x6F).B(8); return; }
             if (t.IsBinary) { B(0xA5).U16(t.Length < 0 || t.Length > 8000 || t.Name == "image" ? 0xFFFF : Math.Max(1, t.Length)); return; }
             B(0xE7).U16(Plp(t) ? 0xFFFF : Math.Max(1, t.Length) * 2).Raw(Tds.Collation);
@@ -150,6 +151,11 @@ namespace SqlServerStandIn
                         return;
                     }
                 case "uniqueidentifier": if (nul) B(0); else B(16).Raw(((Guid)v).ToByteArray()); return;
+            }
+            if (t.Name == "time")
+            {
+                if (nul) B(0); else B(5).Raw(BitConverter.GetBytes(((TimeSpan)v).Ticks).Take(5).ToArray());
+                return;
             }
             if (t.IsDate && t.Name != "time")
             {
