@@ -36,9 +36,9 @@ namespace Tests
         [Fact]
         public void CreateVehicle_WithFields_StoresTheVehicleAndReturnsItWithItsType()
         {
-            spVehicle v = EMVehicle.CreateVehicle(w.North, "Truck", w.Unit("N"), true, w.Dana, true, w.TypeId, "11-222-33", null, null, null, false, false);
+            spVehicle v = EMVehicle.CreateVehicle(w.North, "Truck", w.Unit("N"), true, w.Dana, true, w.TypeId, "11-222-33", null, true, 1500, false, false);
             Assert.True(v.Id > 0);
-            Assert.Equal(new object[] { w.North, "Truck", w.Unit("N"), true, w.Dana, "Volvo", 2020 }, new object[] { v.OU_Id, v.Name, v.Unit_Id, v.Active, v.Default_Driver_Id, v.Make, v.Year });
+            Assert.Equal(new object[] { w.North, "Truck", w.Unit("N"), true, w.Dana, "Volvo", 2020, true, 1500 }, new object[] { v.OU_Id, v.Name, v.Unit_Id, v.Active, v.Default_Driver_Id, v.Make, v.Year, v.Identification_key, v.Installation_Milage });
         }
 
         [Fact]
@@ -72,10 +72,13 @@ namespace Tests
         }
 
         [Fact]
-        public void GetVehicle_ReturnsTheStoredVehicle()
+        public void GetVehicle_ReturnsTheStoredVehicle_WhichClonesWithEveryColumn()
         {
             spVehicle v = Create(w.North, "Tanker");
             Assert.Equal("FH" + w.Tag, EMVehicle.GetVehicle(v.Id).Model);
+            CentralWorld.Exec("UPDATE Vehicles SET Accumulating_Milage = 420, Tree_Description = 'tree', VehiclePereference = 3 WHERE Id = @p0", v.Id);
+            var copy = (spVehicle)EMVehicle.GetVehicle(v.Id).Clone();
+            Assert.Equal(new object[] { v.Id, 420, "tree", 3 }, new object[] { copy.Id, copy.Accumulating_Milage, copy.Tree_Description, copy.VehiclePereference });
         }
 
         [Fact]
@@ -89,7 +92,7 @@ namespace Tests
         }
 
         [Fact]
-        public void UpdateVehicle_SavesTheChanges_AndAnOUChangeMovesTheVehicleWithItsDriver()
+        public void UpdateVehicle_SavesTheChanges_AndAnOUChangeMovesTheVehicleWithItsDriverAndKeys()
         {
             spVehicle v = Create(w.Fleet, "Bus", w.Ron);
             CentralWorld.Exec("INSERT INTO Dallas_Keys (Key_Code, OU_Id, Vehicle_Id) VALUES ('K1', @p0, @p1)", w.Fleet, v.Id);
@@ -99,7 +102,7 @@ namespace Tests
             Assert.Equal("Coach", EMVehicle.GetVehicle(v.Id).Name);
             Assert.Equal(w.North, EMVehicle.GetVehicle(v.Id).OU_Id);
             Assert.Equal(w.North, CentralWorld.Scalar("SELECT OU_Id FROM Users WHERE Id = @p0", w.Ron));
-            Assert.Equal(w.Fleet, CentralWorld.Scalar("SELECT OU_Id FROM Dallas_Keys WHERE Vehicle_Id = @p0", v.Id));
+            Assert.Equal(w.North, CentralWorld.Scalar("SELECT OU_Id FROM Dallas_Keys WHERE Vehicle_Id = @p0", v.Id));
         }
 
         [Fact]

@@ -28,9 +28,7 @@ namespace SOLRINEX.EntitiesManagmentWF
 
         public static spVehicle CreateVehicle(int OUId, string vehicleLable, string unitID, bool isActive, int? defaultDriverId, bool monitor, int vehicleTypeId, string registrationPlate, string vin, bool? identificationKey, int? installationMilage, DateTime startDate,bool moveDriver,bool unAssignDriver)
         {
-            // The startDate argument is not used; the new vehicle's start date is always the
-            // current time.
-            spVehicle newVehicle = GetVehicle(null, OUId, vehicleLable, unitID, isActive, defaultDriverId, monitor, registrationPlate, vehicleTypeId, vin, identificationKey, installationMilage, DateTime.Now);
+            spVehicle newVehicle = GetVehicle(null, OUId, vehicleLable, unitID, isActive, defaultDriverId, monitor, registrationPlate, vehicleTypeId, vin, identificationKey, installationMilage, startDate);
            return CreateVehicle(newVehicle, moveDriver, unAssignDriver);
         }
 
@@ -131,10 +129,10 @@ namespace SOLRINEX.EntitiesManagmentWF
             ouIdChange = VehicleBL.IsOUIdChange(newVehicle);
             UpdateVehicle(newVehicle, doUnAssignDriver, moveDriveToVehicleOU);
             // A move follows the update when the OU changed or the driver is moved to the
-            // vehicle's OU; moveKey is not passed on and the key never moves here.
+            // vehicle's OU; moveKey tells it whether the keys move along.
             if (ouIdChange || moveDriveToVehicleOU)
             {
-                MoveVehicle(newVehicle, moveDriverWithVehicle, false);
+                MoveVehicle(newVehicle, moveDriverWithVehicle, moveKey);
             }
 
         }

@@ -21,12 +21,10 @@ namespace SOLRINEX.EntitiesManagment.Services
                 Logger.LogInfo(string.Format("CreateVehicle was invoked. Parameters : OU = {0}, VehicleLabel = {1}, Unit ID = {2}, Active = {3}, DefaultDriverID = {4}, Monitor = {5}, VehicleTypeID = {6}, RegistrationPlate = {7}, VIN = {8}, IdentificationKey = {9}, InstallationMilage = {10}",
                                                 OUId, vehicleLable, unitID, isActive, defaultDriverId, monitor, vehicleTypeId, registrationPlate, vin, identificationKey, installationMilage));
            
-                // The two nulls stand in for the identification key and installation mileage, so
-                // those arguments are logged but never forwarded; the current local time is passed
-                // as well.
+                // The current local time is passed as the start date.
                 return VehicleWF.CreateVehicle(OUId,vehicleLable,unitID,isActive,
                         defaultDriverId,monitor,vehicleTypeId,registrationPlate,
-                        vin, null,null,System.DateTime.Now,moveDriver,unAssignDriver);
+                        vin, identificationKey,installationMilage,System.DateTime.Now,moveDriver,unAssignDriver);
 
             }
             catch (Exception ex)

@@ -70,6 +70,9 @@ namespace SOLRINEX.EntitiesManagment.Common.Entities
             v.retain_driver_key_enable = this.retain_driver_key_enable;
             v.Start_Date = this.Start_Date;
             v.Tree_Version = this.Tree_Version;
+            v.Accumulating_Milage = this.Accumulating_Milage;
+            v.Tree_Description = this.Tree_Description;
+            v.VehiclePereference = this.VehiclePereference;
             
 
 
@@ -105,6 +108,9 @@ namespace SOLRINEX.EntitiesManagment.Common.Entities
             retain_driver_key_enable = vehicle.retain_driver_key_enable;
             Start_Date = vehicle.Start_Date;
             Tree_Version = vehicle.Tree_Version;
+            Accumulating_Milage = vehicle.Accumulating_Milage;
+            Tree_Description = vehicle.Tree_Description;
+            VehiclePereference = vehicle.VehiclePereference;
         }
 
         #region Constructors
@@ -121,10 +127,11 @@ namespace SOLRINEX.EntitiesManagment.Common.Entities
 
         /// <summary>
         /// No setter exists, so code outside the class can change Id only through Clone or
-        /// CopyFrom. UpdateCheck.Never keeps the column out of the optimistic-concurrency WHERE
-        /// clause on update.
+        /// CopyFrom. Id is the primary key the context updates and deletes the row by.
+        /// UpdateCheck.Never keeps the column out of the optimistic-concurrency WHERE clause on
+        /// update.
         /// </summary>
-        [Column(Storage = "_Id", DbType = "Int NOT NULL", UpdateCheck = UpdateCheck.Never)]
+        [Column(Storage = "_Id", DbType = "Int NOT NULL", IsPrimaryKey = true, UpdateCheck = UpdateCheck.Never)]
         public int Id
         {
             get
