@@ -73,6 +73,7 @@ namespace Tests
 
             string grid = Get("Activities/_ParametersGrid?page=1&size=2&orderBy=SoftwareVersion-desc&filter=ID~startswith~'" + prefix + "'~and~SoftwareVersion~gt~5300");
             Assert.Equal(new[] { (prefix * 10 + 2).ToString(), (prefix * 10 + 3).ToString() }, Rows(grid));
+            Assert.Equal(3, Rows(Get("Activities/_ParametersGrid?size=0&filter=ID~startswith~'" + prefix + "'")).Length);
 
             long total = Convert.ToInt64(CoreWorld.Scalar("SELECT COUNT(*) FROM vDevices WHERE ID LIKE '300%' AND SoftwareVersion IS NOT NULL"));
             string index = Get("Activities");

@@ -17,7 +17,7 @@ namespace SOLRINEX.DMC.Controllers
 
    public class ActivitiesController : BaseController
    {
-      static CommonRequests cr;
+      CommonRequests cr;
       EMOU emou;
 
 
@@ -117,7 +117,7 @@ namespace SOLRINEX.DMC.Controllers
          if (cr == null)
          {
             cr = new CommonRequests();
-            Session.Add("CommonRequests", new CommonRequests());
+            Session.Add("CommonRequests", cr);
          }
       }
 
@@ -130,7 +130,7 @@ namespace SOLRINEX.DMC.Controllers
          if (emou == null)
          {
             emou = new EMOU();
-            Session.Add("EMOU", new EMOU());
+            Session.Add("EMOU", emou);
          }
       }
    }

@@ -106,7 +106,7 @@ namespace SOLRINEX.DMC.Controllers
          if (cr == null)
          {
             cr = new CommonRequests();
-            Session.Add("CommonRequests", new CommonRequests());
+            Session.Add("CommonRequests", cr);
          }
       }
 
@@ -119,7 +119,7 @@ namespace SOLRINEX.DMC.Controllers
          if (emou == null)
          {
             emou = new EMOU();
-            Session.Add("EMOU", new EMOU());
+            Session.Add("EMOU", emou);
          }
       }
 

@@ -25,7 +25,8 @@ namespace SOLRINEX.DMC.Controllers.Extensions
 
       /// <summary>
       /// Turns a 1-based page number into Skip/Take. For example, page 3 with size 10 skips 20 rows
-      /// and takes 10. Skip is applied only when both page and size are positive.
+      /// and takes 10. Skip is applied only when both page and size are positive; a size of zero
+      /// means no paging.
       /// </summary>
       public static IQueryable<dDevice> ApplyPaging(this IQueryable<dDevice> data, int currentPage, int pageSize)
       {
@@ -33,7 +34,10 @@ namespace SOLRINEX.DMC.Controllers.Extensions
          {
             data = data.Skip((currentPage - 1) * pageSize);
          }
-         data=data.Take(pageSize);
+         if (pageSize > 0)
+         {
+            data=data.Take(pageSize);
+         }
          return data;
       }
 
