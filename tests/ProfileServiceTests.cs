@@ -93,24 +93,26 @@ namespace Tests
             int prefix = CoreWorld.NewPrefix();
             int newer = CoreWorld.AddUnit(prefix * 10 + 1, 500, 5400), older = CoreWorld.AddUnit(prefix * 10 + 2, 500, 5300), bare = CoreWorld.AddUnit(prefix * 10 + 3, 500, null);
 
-            var result = CoreWorld.Client<IProfiles>("ProfileRequests").OTAWriteUnitProfile(new[] { newer, older, bare }, id);
+            var result = CoreWorld.Client<IProfiles>("ProfileRequests").OTAWriteUnitProfile(new[] { newer, older, bare, prefix * 10 + 4 }, id);
 
-            Assert.Equal(new[] { bare }, result.InsertedRows.Where(r => !string.IsNullOrEmpty(r.ErrorMessage)).Select(r => r.UnitId));
-            Assert.Equal(new[] { 3, 1 }, new[] { result.SucceededInserts, result.FaildInserts });
+            Assert.Equal(new[] { newer, older }, result.InsertedRows.Where(r => string.IsNullOrEmpty(r.ErrorMessage)).Select(r => r.UnitId).OrderBy(u => u));
+            Assert.Equal(new[] { bare, prefix * 10 + 4 }, result.InsertedRows.Where(r => !string.IsNullOrEmpty(r.ErrorMessage)).Select(r => r.UnitId).OrderBy(u => u));
+            Assert.Equal(new[] { 2, 2 }, new[] { result.SucceededInserts, result.FaildInserts });
             var first = (ProfileUploadTaskMessage)UplinkQueue.Next().Single();
             var second = (ProfileUploadTaskMessage)UplinkQueue.Next().Single();
             Assert.Equal(new object[] { newer, true, older, false }, new object[] { first.UnitId, first.IsNew, second.UnitId, second.IsNew });
         }
 
         [Fact]
-        public void OTAWriteUnitsProfile_OfV6Units_QueuesOneSend()
+        public void OTAWriteUnitsProfile_OfV6Units_QueuesOneSend_ForTheExistingUnits()
         {
             UplinkQueue.Drain();
             int id = Register(NewNumber(), 1, random.Next(100, 250));
             int prefix = CoreWorld.NewPrefix();
             int a = CoreWorld.AddUnit(prefix * 10 + 1, 600, null), b = CoreWorld.AddUnit(prefix * 10 + 2, 600, 6100);
-            var result = new ProfileRequests().OTAWriteUnitProfile(new[] { a, b }, id);
-            Assert.Equal(result.InsertedRows.Select(r => r.TaskId), UplinkQueue.Next().Cast<VspUploadTaskMessage>().Select(m => m.TaskId));
+            var result = new ProfileRequests().OTAWriteUnitProfile(new[] { a, b, prefix * 10 + 3 }, id);
+            Assert.Equal(new[] { 2, 1 }, new[] { result.SucceededInserts, result.FaildInserts });
+            Assert.Equal(result.InsertedRows.Take(2).Select(r => r.TaskId), UplinkQueue.Next().Cast<VspUploadTaskMessage>().Select(m => m.TaskId));
         }
 
         [Fact]

@@ -101,20 +101,19 @@ namespace MelnoLia
 			                       		} 
 			                       
 			                       		decimal retID;
-			                       		// Any SqlException here is reported as a duplicate
-			                       		// profile, whatever its real cause.
+			                       		// A unique-key violation is reported as a duplicate
+			                       		// profile; any other SqlException goes on as it is.
 			                       		try
 			                       		{
 			                       			retID = BLL.Profiles.RegisterProfile(certificateName, requestId, name, profileXml,
 			                       			                                     validationErrCode, hwVersion,
 			                       			                                     profileNumber, profileVersion, true);
 			                       		}
-			                       		catch (SqlException) 
+			                       		catch (SqlException e) 
 			                       		{
-			                       			// The three numbers are joined with no separator, so
-			                       			// number 1, version 23 and number 12, version 3 give
-			                       			// the same text.
-			                       			throw new ProfileAlreadyExistException(profileNumber.ToString() + profileVersion + hwVersion); 
+			                       			if (e.Number != 2627 && e.Number != 2601)
+			                       				throw;
+			                       			throw new ProfileAlreadyExistException(profileNumber + "." + profileVersion + "." + hwVersion); 
 			                       		}
 			                       
 			                       		return new CompositeType
@@ -285,10 +284,9 @@ namespace MelnoLia
 			                       			                                 select d.ID;
 			
 			
-			                       			// Tasks are created for every unit id passed in,
-			                       			// including missing ones; only those matching the new
-			                       			// or old version lists are written.
-			                       			tasks = BLL.Profiles.CreateWriteProfileTasks(profileId, unitIds, true);
+			                       			// Tasks are created only for the units with a
+			                       			// firmware version, the new and old version lists.
+			                       			tasks = BLL.Profiles.CreateWriteProfileTasks(profileId, ExtensionMethods.ToInts(newVersion.Concat(oldVersion)).ToArray(), true);
 			                       			if (newVersion.Any())
 			                       				BLL.Profiles.WriteV5ProfileToUnits(profileId, true, tasks.Where((token) => newVersion.Contains(token.UnitID.ToString())));
 			                       			if (oldVersion.Any())
@@ -296,9 +294,9 @@ namespace MelnoLia
 			                       		}
 			                       		else //firmware version 6
 			                       		{
-			                       			// On generation 6, tasks are written to all units
-			                       			// together, with no new/old split.
-			                       			tasks = BLL.Profiles.CreateWriteProfileTasks(profileId, unitIds, false);
+			                       			// On generation 6, tasks are written to all existing
+			                       			// units together, with no new/old split.
+			                       			tasks = BLL.Profiles.CreateWriteProfileTasks(profileId, unitIds.Except(nonExistentDtvIDs).ToArray(), false);
 			                       			BLL.Profiles.WriteV6ProfileToUnits(profileId, tasks);
 			                       		}
 			
