@@ -39,6 +39,10 @@ namespace Tests
             Assert.True(of["ApnName"].ParameterValue == null && of["ApnName"].TaskID != null);
             var reads = UplinkQueue.Next().Cast<ReadParamTaskMessage>();
             Assert.Equal(new[] { "ApnName", "Odometer", "ReportInterval" }, reads.Select(m => m.ParameterName).OrderBy(n => n));
+
+            var all = new ParameterRequests().OTAGetUnitsParameters(new[] { unit }, null);
+            Assert.Equal(new ParameterRequests().GetFullParameterList(false).Length, all.Length);
+            Assert.Equal("90", all.Single(r => r.ParameterName == "SpeedLimit").ParameterValue);
         }
 
         [Fact]

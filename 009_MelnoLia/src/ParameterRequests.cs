@@ -68,9 +68,9 @@ namespace MelnoLia
                     // Convert to arrays: duplicate unit IDs and parameter names will cause
                     // mysterious failures.
                     unitIDs = unitIDs.Distinct().ToArray();
-                    // Distinct is applied to parameterNames unconditionally, even though the
-                    // contract above allows it to be null.
-                    parameterNames = parameterNames.Distinct().ToArray();
+                    // No parameter names, which the contract above allows, reads every known
+                    // parameter.
+                    parameterNames = (parameterNames ?? GetFullParameterList(false).Select(p => p.Name)).Distinct().ToArray();
 
                     var results = unitIDs.SelectMany(unitID => parameterNames, (unitID, paramName) => new GetParameterResult
                     {
@@ -296,9 +296,9 @@ namespace MelnoLia
                     throw new ParameterDoesNotExistOrNotWriteableException(nonWritableParams);
                 var badTypeParams =
                     parameters.Select(
-                        p => new { p.Name, Expected = GetClrType(allParams[p.Name].ParamType), Actual = p.Value.GetType() })
+                        p => new { p.Name, Expected = GetClrType(allParams[p.Name].ParamType), Actual = p.Value == null ? null : p.Value.GetType() })
                         .Where(p => p.Expected != p.Actual)
-                        .Select(p => "Name: " + p.Name + ", Expected: " + p.Expected.Name + ", Actual: " + p.Actual.Name)
+                        .Select(p => "Name: " + p.Name + ", Expected: " + p.Expected.Name + ", Actual: " + (p.Actual == null ? "null" : p.Actual.Name))
                         .ToArray();
                 if (badTypeParams.Length > 0)
                     throw new ParameterTypeMismatchException(badTypeParams);
