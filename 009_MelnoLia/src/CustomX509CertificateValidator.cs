@@ -14,10 +14,10 @@ namespace MelnoLia
 	    private string allowedIssuerName;
 	
 	    // Default constructor.
-	    // The allowed issuer name defaults to "consumer".
+	    // The allowed issuer name defaults to "CN=consumer".
 	    public CustomX509CertificateValidator()
 	    {
-		    allowedIssuerName = "consumer";
+		    allowedIssuerName = "CN=consumer";
 	    }
 	    public CustomX509CertificateValidator(string allowedIssuerName)
 	    {

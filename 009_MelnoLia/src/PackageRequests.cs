@@ -59,11 +59,9 @@ namespace MelnoLia
             Contract.Requires<ArgumentOutOfRangeException>(supportedDeviceVersionIDs.All(v => v > 0), "all supported device version IDs must be positive");
             Contract.Requires<ArgumentNullException>(description != null);
             Contract.Requires<ArgumentException>(description.Length <= 1000, "The description must not exceed 1000 characters");
-            // The file name is compared case-insensitively, so "FileList.TXT" is rejected too.
-            // This check reads FileName before the empty and null checks further down, so a module
-            // with a null FileName fails here with a null reference rather than with an
-            // ArgumentException.
-            Contract.Requires<ArgumentException>(modules.All(m => m.FileName.ToLower() != "filelist.txt"), "module file name must not equal 'filelist.txt'");
+            // The file name is compared case-insensitively, so "FileList.TXT" is rejected too. A
+            // null FileName passes here and is refused by the empty check further down.
+            Contract.Requires<ArgumentException>(modules.All(m => !string.Equals(m.FileName, "filelist.txt", StringComparison.OrdinalIgnoreCase)), "module file name must not equal 'filelist.txt'");
             Contract.Requires<ArgumentOutOfRangeException>(modules.All(m => m.Version > 0), "module version must be positive");
             // The name length check below calls Name.Length, so it needs this non-blank check to
             // run first.

@@ -666,7 +666,7 @@ namespace MelnoLia.Dal
 				                   .ToArray();
 
 				// Get the devices from the database
-				value = unitIDs.DoInChunks(chunkIDs => db.Devices
+				value = deviceIDs.DoInChunks(chunkIDs => db.Devices
 				                                         .Where(d => chunkIDs.Select(id => id.ToString()).Contains(d.ID)),
 				                           1000)
 				               .ToArray();

@@ -37,7 +37,10 @@ namespace MelnoLia.Dal
 		{
 			// Only the first row the procedure returns is used; the result is null when it returns
 			// no row.
-			return CreateDataContext().spOTAGetParamVal(CertificateName, requestId, unitId, paramName).FirstOrDefault();
+			using (var dc = CreateDataContext())
+			{
+				return dc.spOTAGetParamVal(CertificateName, requestId, unitId, paramName).FirstOrDefault();
+			}
 		}
 
 		/// <summary>

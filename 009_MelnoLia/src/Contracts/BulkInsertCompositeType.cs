@@ -41,11 +41,10 @@ namespace MelnoLia.Contracts
 
         public BulkInsertCompositeType(TaskToken[] insertedRows, Guid requestId, Func<TaskToken, T> rowConverter)
         {
-            // OfType skips null entries when converting, but the counters still index the full
-            // array.
+            // OfType skips null entries, both when converting and when counting.
             InsertedRows = insertedRows.OfType<TaskToken>().Select(rowConverter).ToList();
             RequestId = requestId;
-            InitCounters(insertedRows);
+            InitCounters(insertedRows.OfType<TaskToken>().ToArray());
             ReturnValue = (SucceededInserts == 0 ? "" : SucceededInserts + " succeeded") + (FaildInserts == 0 ? "" : ", " + FaildInserts + " Failed");
         }
 

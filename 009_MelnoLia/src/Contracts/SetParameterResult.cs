@@ -44,7 +44,7 @@ namespace MelnoLia.Contracts
         public Guid? GetTaskID { get; set; }
 
         /// <summary>
-        /// UnitID and UnitDoesNotExist come from SetResult.
+        /// UnitID, UnitDoesNotExist and UnitDoesNotHaveCachedSoftwareVersion come from SetResult.
         /// </summary>
         public override bool Equals(object obj)
         {
@@ -56,6 +56,7 @@ namespace MelnoLia.Contracts
             return
                 UnitID == other.UnitID &&
                 UnitDoesNotExist == other.UnitDoesNotExist &&
+                UnitDoesNotHaveCachedSoftwareVersion == other.UnitDoesNotHaveCachedSoftwareVersion &&
                 ParameterName == other.ParameterName &&
                 ParameterNotSupported == other.ParameterNotSupported &&
                 Equals(ParameterValue, other.ParameterValue) &&

@@ -30,20 +30,19 @@ namespace MelnoLia.Contracts
 		/// </summary>
 		public override bool Equals(object obj)
 		{
-			// Equality holds only against a SetParameterResult and compares just UnitID and
-			// UnitDoesNotExist.
-			SetParameterResult objAsSetUnitParameterValueResult = obj as SetParameterResult;
+			// Equality holds against any SetResult and compares UnitID, UnitDoesNotExist and
+			// UnitDoesNotHaveCachedSoftwareVersion.
+			SetResult objAsSetUnitParameterValueResult = obj as SetResult;
 			if (objAsSetUnitParameterValueResult == null)
 				return false;
 
 			return (this.UnitID == objAsSetUnitParameterValueResult.UnitID)
-				&& (this.UnitDoesNotExist == objAsSetUnitParameterValueResult.UnitDoesNotExist);
+				&& (this.UnitDoesNotExist == objAsSetUnitParameterValueResult.UnitDoesNotExist)
+				&& (this.UnitDoesNotHaveCachedSoftwareVersion == objAsSetUnitParameterValueResult.UnitDoesNotHaveCachedSoftwareVersion);
 		}
 
 		public override int GetHashCode()
         {
-			// The hash also mixes in UnitDoesNotHaveCachedSoftwareVersion, which Equals does not
-			// compare.
 			return UnitID.GetHashCode() ^ UnitDoesNotExist.GetHashCode() ^ UnitDoesNotHaveCachedSoftwareVersion.GetHashCode();
         }
     }

@@ -81,7 +81,7 @@ namespace MelnoLia.Common.Entities
 		}
 
 
-        [global::System.Data.Linq.Mapping.FunctionAttribute(Name = "dbo.spDMLGetTasks")]
+        [global::System.Data.Linq.Mapping.FunctionAttribute(Name = "dbo.spDMLUpdateTask")]
         public List<UpdateTaskResult> spDMLUpdateTask(DataTable uplinkTasks, string certificateName,Guid requestId)
         {
             using (SqlConnection conn = new SqlConnection(Connection.ConnectionString))

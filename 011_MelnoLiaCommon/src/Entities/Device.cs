@@ -305,6 +305,7 @@ namespace MelnoLia.Common.Entities
                 {
                     this.SendPropertyChanging();
                     this._DeviceVersion.Entity = value;
+                    this._Version = value == null ? default(int) : value.DeviceVersionID;
                     this.SendPropertyChanged("DeviceVersion");
                 }
             }

@@ -670,6 +670,7 @@ namespace MelnoLia.Common.Entities
 				{
 					this.SendPropertyChanging();
 					this._AvailabilityType.Entity = value;
+					this._AvailabilityTypeID = value == null ? default(int) : value.AvailabilityTypeID;
 					this.SendPropertyChanged("AvailabilityType");
 				}
 			}
