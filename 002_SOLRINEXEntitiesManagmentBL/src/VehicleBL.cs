@@ -141,22 +141,22 @@ namespace SOLRINEX.EntitiesManagmentBL
 
         public static void CheckRequiredField(spVehicle tVehilce)
         {
-            // The OU's setting picks which single identifying field must be filled: 1 is Name, 2
-            // is Registration_Plate, 3 is Vin. Any other value, including 0, is rejected with
-            // 1010, so every OU needs a setting.
-            switch (VehicleDAL.GetRequiredField(tVehilce.OU_Id))
+            // The OU's setting picks which single identifying field must be filled: VehicleLabel
+            // is Name, RegistrationPlate is Registration_Plate, VIN is Vin. Any other value,
+            // including 0, is rejected with 1010, so every OU needs a setting.
+            switch ((Enums.VehicleTypeRequired)VehicleDAL.GetRequiredField(tVehilce.OU_Id))
             {
-                case 1: if (string.IsNullOrEmpty(tVehilce.Name))
+                case Enums.VehicleTypeRequired.VehicleLabel: if (string.IsNullOrEmpty(tVehilce.Name))
                         {
                             throw new SOLRINEXBaseException(1007, 5, ErrorCodesMessages.VehicleLableIsRequired, null, null);
                         }
                     break;
-                case 2: if (string.IsNullOrEmpty(tVehilce.Registration_Plate))
+                case Enums.VehicleTypeRequired.RegistrationPlate: if (string.IsNullOrEmpty(tVehilce.Registration_Plate))
                         {
                             throw new SOLRINEXBaseException(1009, 5, ErrorCodesMessages.VehicleRegistrationPlateRequired, null, null);
                         }
                     break;
-                case 3: if (string.IsNullOrEmpty(tVehilce.Vin))
+                case Enums.VehicleTypeRequired.VIN: if (string.IsNullOrEmpty(tVehilce.Vin))
                         {
                             throw new SOLRINEXBaseException(1008, 5, ErrorCodesMessages.VehicleVINIsRequired, null, null);
                         }
@@ -180,17 +180,17 @@ namespace SOLRINEX.EntitiesManagmentBL
 
         public static List<spVehicle> GetListVehicleByOU(int OUId)
         {
-            var vehicle = VehicleDAL.GetListVehicleByOU(OUId);
+            var vehicles = VehicleDAL.GetListVehicleByOU(OUId);
 
             // A null list is treated as missing vehicles. How an empty list comes back depends on
             // the DAL.
-            if (vehicle == null)
+            if (vehicles == null)
             {
                 SOLRINEXBaseException exp = new SOLRINEXBaseException(1000, 5, ErrorCodesMessages.VehiclesNotExist, null, null);
                 throw exp;
             }
 
-            return vehicle;
+            return vehicles;
         }
 
 
