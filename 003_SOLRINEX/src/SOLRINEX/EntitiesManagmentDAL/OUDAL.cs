@@ -8,7 +8,6 @@ namespace SOLRINEX.EntitiesManagmentDAL
 
     using SOLRINEX.EntitiesManagment.Common.Entities;
     using SOLRINEX.Common.Base;
-    using SOLRINEX.Common.BO;
     using Microsoft.Practices.EnterpriseLibrary.Data;
     using System.Data.SqlClient;
     using System.Data.Linq;

@@ -11,7 +11,6 @@ namespace SOLRINEX.EntitiesManagmentDAL
     using Microsoft.Practices.EnterpriseLibrary.Data;
 
     using SOLRINEX.Common.Base;
-    using SOLRINEX.Common.BO;
     using SOLRINEX.EntitiesManagment.Common.Entities;
     using global::EntitiesManagmentDAL.Properties;
   #endregion
@@ -157,8 +156,8 @@ namespace SOLRINEX.EntitiesManagmentDAL
                 {
                     // Single throws if the procedure returns zero rows or more than one row, and a
                     // null Column1 is reported as 0.
-                    var ISingleResultresult = context.spEMCheckDefaultDriver(VehicleID, defaultDriverId);
-                    return ISingleResultresult.Single().Column1.GetValueOrDefault();
+                    var result = context.spEMCheckDefaultDriver(VehicleID, defaultDriverId);
+                    return result.Single().Column1.GetValueOrDefault();
                 }
                 catch (SqlException sqe)
                 {
@@ -179,8 +178,8 @@ namespace SOLRINEX.EntitiesManagmentDAL
             {
                 try
                 {
-                    var userOuID = context.Users.Where(u => u.Id == defaultDriverId && u.OU_Id == ouID).Select(u=>u.OU_Id).Count();
-                    return userOuID;
+                    var userCount = context.Users.Where(u => u.Id == defaultDriverId && u.OU_Id == ouID).Select(u=>u.OU_Id).Count();
+                    return userCount;
                 }
                 catch (SqlException sqe)
                 {

@@ -9,7 +9,7 @@ using System.Linq;
 using Microsoft.Practices.EnterpriseLibrary.Data;
 
 using SOLRINEX.Common.Base;
-using SOLRINEX.Common.BO;
+using SOLRINEX.EntitiesManagment.Common;
 using SOLRINEX.EntitiesManagment.Common.Entities;
 using global::EntitiesManagmentDAL.Properties;
   #endregion
@@ -44,13 +44,13 @@ using global::EntitiesManagmentDAL.Properties;
 
                     // Comparing to true makes a null flag count as not required.
                     if (result.Is_Vehicle_Label_Required == true)
-                        return 1;
+                        return (int)Enums.VehicleTypeRequired.VehicleLabel;
 
                     if (result.Is_Registration_Plate_Required == true)
-                        return 2;
+                        return (int)Enums.VehicleTypeRequired.RegistrationPlate;
 
                     if (result.Is_VIN_Required == true)
-                        return 3;
+                        return (int)Enums.VehicleTypeRequired.VIN;
 
                     return 0;
                 }

@@ -1,3 +1,0 @@
-namespace SOLRINEX.Common.BO
-{
-}
