@@ -12,16 +12,16 @@ namespace SOLRINEX.Common.Base
             Other = 5000,
             TransportLevel = 20
         }
-        public GRTSQLException(int m_ErrorCode, int p_Severity, string Message, string StackTrace, Exception p_innerException) : base(m_ErrorCode, p_Severity, Message, p_innerException)
+        public GRTSQLException(int errorCode, int severity, string message, string stackTrace, Exception innerException) : base(errorCode, severity, message, innerException)
         {
         }
         /// <summary>
         /// Keeps the original exception as InnerException for later inspection.
         /// </summary>
-        public GRTSQLException(int m_ErrorCode, int p_Severity, string Message, Exception p_innerException) : base(m_ErrorCode, p_Severity, Message, p_innerException)
+        public GRTSQLException(int errorCode, int severity, string message, Exception innerException) : base(errorCode, severity, message, innerException)
         {
         }
-        public GRTSQLException(int m_ErrorCode, int p_Severity, string Message) : base(m_ErrorCode, p_Severity, Message)
+        public GRTSQLException(int errorCode, int severity, string message) : base(errorCode, severity, message)
         {
         }
     }
