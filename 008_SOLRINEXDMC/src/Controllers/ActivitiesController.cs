@@ -87,7 +87,7 @@ namespace SOLRINEX.DMC.Controllers
       public ActionResult _UnitsAutoComplete(string text)
       {
          CreateCommonRequestsInterface();
-         var deviceList = cr.GetDeviceList(text).Where(d => d.SoftwareVersion.HasValue); ;
+         var deviceList = cr.GetDeviceList(text).Where(d => d.SoftwareVersion.HasValue);
          // ViewData.Model is set here, but the response returns only the device IDs as JSON.
          ViewData.Model = new SelectList(deviceList.GroupBy(device => device.SoftwareVersion).ToList(), "SoftwareVersion").ToList<SelectListItem>();
          return new JsonResult { Data = deviceList.Select(d => d.ID) };
@@ -98,7 +98,7 @@ namespace SOLRINEX.DMC.Controllers
       {
          CreateEMOUInterface();
          List<OrganizationalUnit> parameters = emou.GetOrganizationalUnit(text, EMOU.Filter.StartsWith);        
-         List<SelectListItem> _parameters = new SelectList(parameters.ToList<OrganizationalUnit>(), "Id", "Name").ToList<SelectListItem>();
+         List<SelectListItem> _parameters = new SelectList(parameters, "Id", "Name").ToList<SelectListItem>();
          JsonResult result = new JsonResult
          {
             Data = _parameters

@@ -87,7 +87,7 @@ namespace SOLRINEX.DMC.Controllers
          }
          
          // Each item's value is the unit Id and its text is the display path.
-         List<SelectListItem> _parameters = new SelectList(parameters.ToList<OrganizationalUnit>(), "Id", "OUPath").ToList<SelectListItem>();
+         List<SelectListItem> _parameters = new SelectList(parameters, "Id", "OUPath").ToList<SelectListItem>();
          JsonResult result = new JsonResult
          {
             Data = _parameters
