@@ -13,7 +13,6 @@ using MelnoLia.Common;
 using MelnoLia.Common.Contracts;
 using MelnoLia.Common.Entities;
 using MelnoLia.Contracts;
-using MelnoLia.Entities;
 using MelnoLia.Exceptions;
 using MelnoLia.Exceptions.Parameters;
 using MelnoLia.Settings;
@@ -81,7 +80,7 @@ namespace MelnoLia
                     // int.Parse assumes every device ID is numeric text. ToDictionary throws if
                     // two devices parse to the same ID.
                     var devices = PackageOperations.GetDevices(unitIDs.Except(PackageOperations.GetNonexistentDeviceIDs(unitIDs)).ToArray()).ToDictionary(d => int.Parse(d.ID));
-                    var badParams = new List<GetParameterResult>();
+                    var validParams = new List<GetParameterResult>();
                     foreach (GetParameterResult parameter in results)
                     {
                         int unitID = parameter.UnitID;
@@ -104,9 +103,9 @@ namespace MelnoLia
                         }
                         else
                         {
-                            // Despite the list name, these are the results that passed every check
-                            // and are eligible for a cached value or a read task.
-                            badParams.Add(parameter);
+                            // These results passed every check and are eligible for a cached value
+                            // or a read task.
+                            validParams.Add(parameter);
                         }
                     }
 
@@ -115,10 +114,10 @@ namespace MelnoLia
                     // The lookup is keyed by DeviceID and compared against UnitID, so both must
                     // carry the same unit number. Units absent from the cache yield an empty
                     // sequence, not an error.
-                    var dbValues = UnitParameters.GetCachedParameterValues(badParams.Select(p => p.UnitID).ToArray(), parameterNames).ToLookup(p => p.DeviceID);
+                    var dbValues = UnitParameters.GetCachedParameterValues(validParams.Select(p => p.UnitID).ToArray(), parameterNames).ToLookup(p => p.DeviceID);
 
                     var devicesToCheck = new List<Common.Entities.DeviceParameter>();
-                    foreach (var parameter in badParams)
+                    foreach (var parameter in validParams)
                     {
                         // SingleOrDefault throws if the cache holds two rows for the same unit and
                         // parameter, so the cache must hold at most one row per pair.

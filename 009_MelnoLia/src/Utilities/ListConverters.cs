@@ -23,8 +23,10 @@ namespace MelnoLia.Utilities
             // Each parameter becomes one entry in input order; the read-only flag is the inverse
             // of IsWritable, so a writable parameter is sent with the flag false. An empty input
             // gives an empty list, and a null pList throws.
-            foreach (var el in pList.Select(item => new { item, item.MinValue }).Select(d => new { d, maxval = d.item.MaxValue })
-                .Select(d => new MelnoLia.Contracts.ContractTypes.ParameterList(d.d.item.Name, d.d.item.ParamType, d.d.MinValue, d.maxval, !d.d.item.IsWritable, d.d.item.SecurityLevel)))
+            foreach (var el in from item in pList
+                               let minValue = item.MinValue
+                               let maxval = item.MaxValue
+                               select new MelnoLia.Contracts.ContractTypes.ParameterList(item.Name, item.ParamType, minValue, maxval, !item.IsWritable, item.SecurityLevel))
             {
                 ret.Add(el);
             }

@@ -1,4 +1,0 @@
-// A namespace ParameterRequests imports though nothing is used from it.
-namespace MelnoLia.Entities
-{
-}
