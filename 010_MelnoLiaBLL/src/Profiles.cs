@@ -3,7 +3,6 @@ using System.Linq;
 using System.Xml.Linq;
 using SOLRINEX.Framework.Protocol.App.Messages.General;
 using SOLRINEX.Framework.Protocol.App.Messages.Unit.Tasks;
-using SOLRINEX.Framework.Protocol.Base.Interface.Message;
 using MelnoLia.Common;
 using MelnoLia.Common.Contracts;
 using MelnoLia.Common.Entities;
@@ -26,10 +25,10 @@ namespace MelnoLia.BLL
         {
             // XElement.Parse throws on malformed XML, so nothing is passed to the database for an
             // invalid profile.
-            XElement XMLprofileXML = XElement.Parse(profileXML);
+            XElement profileElement = XElement.Parse(profileXML);
             // The cast to byte keeps only the low eight bits, so a hardware version above 255 is
             // stored as a different value.
-            return Dal.Profiles.RegisterProfile(certificateName, requestId, Name, XMLprofileXML, checksum, (byte)HWVersion, ProfileNumber, ProfileVersion, isActive);
+            return Dal.Profiles.RegisterProfile(certificateName, requestId, Name, profileElement, checksum, (byte)HWVersion, ProfileNumber, ProfileVersion, isActive);
         }
 
         public static List<spDMLGetProfilesListResult> GetProfiles(string CertificateName, System.Guid requestId, ProfileFilter activeOnly)
@@ -57,7 +56,7 @@ namespace MelnoLia.BLL
             // The messages are built only when the bulk message enumerates them, after this method
             // has handed them on.
             IEnumerable<ProfileUploadTaskMessage> msgs = taskTokens.Select(token => new ProfileUploadTaskMessage(token.UnitID, token.TaskID, profileVersion, isNew, 0));
-            MessageDistributer.DistributeDataMessage(new AppBulkMessage((IEnumerable<IBaseMessage>)msgs));
+            MessageDistributer.DistributeDataMessage(new AppBulkMessage(msgs));
         }
 
         public static void WriteV6ProfileToUnits(int profileVersion, IEnumerable<TaskToken> taskTokens)
@@ -65,7 +64,7 @@ namespace MelnoLia.BLL
             // This upload message carries only the unit, the task and the profile version, unlike
             // the one above, which also sends the new-version flag.
             IEnumerable<VspUploadTaskMessage> msgs = taskTokens.Select(token => new VspUploadTaskMessage(token.UnitID, token.TaskID, profileVersion));
-            MessageDistributer.DistributeDataMessage(new AppBulkMessage((IEnumerable<IBaseMessage>)msgs));
+            MessageDistributer.DistributeDataMessage(new AppBulkMessage(msgs));
         }
 
         /// <summary>

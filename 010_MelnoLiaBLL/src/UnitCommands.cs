@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using SOLRINEX.Framework.Protocol.App.Messages.General;
 using SOLRINEX.Framework.Protocol.App.Messages.Unit.Tasks;
-using SOLRINEX.Framework.Protocol.Base.Interface.Message;
 using MelnoLia.Common;
 using MelnoLia.Common.Contracts;
 using MelnoLia.Dal;
@@ -19,7 +18,7 @@ namespace MelnoLia.BLL
             // The Select is lazy, so tokens is enumerated again here and must give the same items
             // on a second pass.
             IEnumerable<CommandTaskMessage> msgs = tokens.Select(task => new CommandTaskMessage(task.UnitId, task.TaskId, task.Command));
-            MessageDistributer.DistributeDataMessage(new AppBulkMessage((IEnumerable<IBaseMessage>)msgs));
+            MessageDistributer.DistributeDataMessage(new AppBulkMessage(msgs));
         }
     }
 }
