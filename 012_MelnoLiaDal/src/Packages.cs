@@ -10,8 +10,6 @@ using MelnoLia.Common.Entities;
 using MelnoLia.Common.Entities.Packages;
 using MelnoLia.Common.Entities.BulkTables;
 using MelnoLia.Common.Contracts;
-using MelnoLia.Common.Contracts.Clr;
-using MelnoLia.Common.Contracts.FaultContracts;
 using MelnoLia.Dal.Exceptions;
 
 namespace MelnoLia.Dal
@@ -304,7 +302,7 @@ namespace MelnoLia.Dal
 				package.ModificationTime = DateTime.UtcNow;
 
 
-				// Completely replace all of the supported device versions for stateless simplicity (Snippet p102)
+				// Completely replace all of the supported device versions for stateless simplicity
 				db.SupportedDeviceVersions.DeleteAllOnSubmit(package.SupportedDeviceVersions);
 				package.SupportedDeviceVersions.Clear();
 
@@ -492,7 +490,7 @@ namespace MelnoLia.Dal
 			int[] value;
 			using (PackagesDataContext db = CreateDataContext())
 			{
-				// Get the device versions from the database (Snippet p147)
+				// Get the device versions from the database
 				temp = unitIDs.DoInChunks(chunkIDs => db.Devices
 				                                        .Where(d => chunkIDs.Select(id => id.ToString()).Contains(d.ID))
 				                                        .Select(d => (short)d.Version),

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using MelnoLia.Common.Entities;
 using MelnoLia.Common.Contracts;
-using MelnoLia.Common.Utils;
 using System.Xml.Linq;
 using SOLRINEX.Framework.Protocol.App.Interface;
 using System.Diagnostics.Contracts;
@@ -25,7 +24,7 @@ namespace MelnoLia.Dal
         public static decimal RegisterProfile(string certificateName, Guid requestId, string Name, XElement profileXML, int Checksum, byte HWVersion, int ProfileNumber, int ProfileVersion, bool isActive)
         {
 
-            var db = DatabaseFactory.CreateDatabase(DBName); ;
+            var db = DatabaseFactory.CreateDatabase(DBName);
             var entitiesContext = new ProfilesDataContext(db.ConnectionString);
 
             var res = entitiesContext.spDMLRegisterProfile(certificateName, requestId, Name, profileXML, Checksum, ProfileNumber, ProfileVersion, isActive, HWVersion);
@@ -39,7 +38,7 @@ namespace MelnoLia.Dal
         /// </summary>
         public static List<spDMLGetProfilesListResult> GetProfiles(string certificateName, Guid requestId, int activeOnly)
         {
-            var db = DatabaseFactory.CreateDatabase(DBName); ;
+            var db = DatabaseFactory.CreateDatabase(DBName);
             var entitiesContext = new ProfilesDataContext(db.ConnectionString);
 
             var res = entitiesContext.spDMLGetProfilesList(certificateName, requestId, activeOnly);
@@ -50,7 +49,7 @@ namespace MelnoLia.Dal
 
         public static int DeactivateProfile(string certificateName, Guid requestId, int profileId)
         {
-            var db = DatabaseFactory.CreateDatabase(DBName); ;
+            var db = DatabaseFactory.CreateDatabase(DBName);
             var entitiesContext = new ProfilesDataContext(db.ConnectionString);
 
             // Returns the stored procedure's return value as given by the data context.
@@ -60,7 +59,7 @@ namespace MelnoLia.Dal
 
         public static int ActivateProfile(string certificateName, Guid requestId, int profileId)
         {
-            var db = DatabaseFactory.CreateDatabase(DBName); ;
+            var db = DatabaseFactory.CreateDatabase(DBName);
             var entitiesContext = new ProfilesDataContext(db.ConnectionString);
 
             return entitiesContext.spDMLProfileActivate(certificateName, requestId, profileId);
@@ -69,7 +68,7 @@ namespace MelnoLia.Dal
 
         public static spDMLGetProfileDataResult GetProfileData(string certificateName, Guid requestId, int profileId)
         {
-            var db = DatabaseFactory.CreateDatabase(DBName); ;
+            var db = DatabaseFactory.CreateDatabase(DBName);
             var entitiesContext = new ProfilesDataContext(db.ConnectionString);
 
             var res = entitiesContext.spDMLGetProfileData(certificateName, requestId, profileId);
