@@ -89,8 +89,8 @@ namespace MelnoLia.Common.Entities
                 SqlCommand cmd = new SqlCommand("spDMLUpdateTask", conn);
                 cmd.CommandType = CommandType.StoredProcedure;
                 SqlParameter p1 = cmd.Parameters.AddWithValue("@InputTableUpdateVal", uplinkTasks);
-                SqlParameter p2 = cmd.Parameters.AddWithValue("@ClientCertificateId", certificateName);
-                SqlParameter p3 = cmd.Parameters.AddWithValue("@RequestID", requestId);
+                cmd.Parameters.AddWithValue("@ClientCertificateId", certificateName);
+                cmd.Parameters.AddWithValue("@RequestID", requestId);
 
                 p1.SqlDbType = System.Data.SqlDbType.Structured;
                 p1.TypeName = "TableTypeUpdateTaskStatus";
