@@ -69,7 +69,7 @@ namespace MelnoLia
             // integer.
             setCommandResults.AddRange(nonRelevantDevices.Select(d => new SetCommandResult() { UnitID = Int32.Parse(d.ID), UnitDoesNotHaveCachedSoftwareVersion = true }));
 
-            var tasksTokenProfileList = new List<SetCommandTaskToken>();
+            var taskTokens = new List<SetCommandTaskToken>();
             var resetBuffer = new List<SetCommandTaskToken>();
 
             // commandTypes is a flag set. Two selected commands on three eligible devices give six
@@ -86,7 +86,7 @@ namespace MelnoLia
                     }
                     else
                     {
-                        tasksTokenProfileList.Add(new SetCommandTaskToken { Command = command, TaskId = taskId, UnitId = Int32.Parse(device.ID) });
+                        taskTokens.Add(new SetCommandTaskToken { Command = command, TaskId = taskId, UnitId = Int32.Parse(device.ID) });
 
                         setCommandResults.Add(new SetCommandResult
                             {
@@ -102,7 +102,7 @@ namespace MelnoLia
             // come last in the array passed to CreateSetParamTasks.
             if (resetBuffer.Count > 0)
             {
-                tasksTokenProfileList.AddRange(resetBuffer);
+                taskTokens.AddRange(resetBuffer);
                 setCommandResults.AddRange(resetBuffer.Select(resetBufferItem => new SetCommandResult
                 {
                     UnitID = resetBufferItem.UnitId,
@@ -113,7 +113,7 @@ namespace MelnoLia
 
             // All tasks are created in one call after the results are built. If it throws, no
             // results are returned.
-            UnitCommands.CreateSetParamTasks(tasksTokenProfileList.ToArray());
+            UnitCommands.CreateSetParamTasks(taskTokens.ToArray());
 
             return setCommandResults.ToArray();
         }
