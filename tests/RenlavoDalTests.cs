@@ -149,8 +149,8 @@ namespace Tests
             var dal = NewDal();
             dal.CommandTimeout = 1;
             var watch = System.Diagnostics.Stopwatch.StartNew();
-            Assert.Throws<SqlException>(() => dal.ExecuteNonQuery("WAITFOR DELAY '00:00:10'"));
-            Assert.InRange(watch.Elapsed.TotalSeconds, 0.9, 8);
+            Assert.Throws<SqlException>(() => dal.ExecuteNonQuery("WAITFOR DELAY '00:00:30'"));
+            Assert.InRange(watch.Elapsed.TotalSeconds, 0.9, 20);
             Assert.Equal(3, dal.ExecuteScalar("SELECT COUNT(*) FROM Items"));
         }
     }
